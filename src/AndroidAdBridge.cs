@@ -1,0 +1,207 @@
+using UnityEngine;
+
+/// <summary>
+/// Static wrapper over AndroidAdBridge for interstitial views; view id 2 is suppressed for ad-free
+/// users and superior-bundle owners.
+/// </summary>
+public class AppInterstialAd
+{
+    public AppInterstialAd()
+    {
+    }
+
+    public static void LoadAd(int viewId)
+    {
+        // Only view id 2 is gated here; any other id goes straight to the bridge even for ad-free
+        // users.
+        if (viewId == 2)
+        {
+            bool isAdFreeUser = PlatformUtils.IsAdFreeUser();
+            bool isPremium3000Unlocked = PlatformUtils.IsSuperiorBundleUnlocked();
+            if (isAdFreeUser || isPremium3000Unlocked)
+            {
+                return;
+            }
+        }
+
+        AndroidAdBridge.Instance.LoadAd(viewId);
+    }
+
+    public static void ShowAd(int viewId)
+    {
+        if (viewId == 2)
+        {
+            bool isAdFreeUser = PlatformUtils.IsAdFreeUser();
+            bool isPremium3000Unlocked = PlatformUtils.IsSuperiorBundleUnlocked();
+            if (isAdFreeUser || isPremium3000Unlocked)
+            {
+                return;
+            }
+        }
+
+        AndroidAdBridge.Instance.ShowAd(viewId);
+    }
+
+    /// <summary>
+    /// Returns false for a gated view id 2 so callers treat it as not loaded and skip showing.
+    /// </summary>
+    public static bool isAdLoaded(int viewId)
+    {
+        if (viewId == 2)
+        {
+            bool isAdFreeUser = PlatformUtils.IsAdFreeUser();
+            bool isPremium3000Unlocked = PlatformUtils.IsSuperiorBundleUnlocked();
+            if (isAdFreeUser || isPremium3000Unlocked)
+            {
+                return false;
+            }
+        }
+
+        return AndroidAdBridge.Instance.IsAdLoaded(viewId);
+    }
+
+    /// <summary>
+    /// Same gating as isAdLoaded, but asks the bridge's show-time check instead of the plain loaded
+    /// flag.
+    /// </summary>
+    public static bool IsAdLoadedWhenShow(int viewId)
+    {
+        if (viewId == 2)
+        {
+            bool isAdFreeUser = PlatformUtils.IsAdFreeUser();
+            bool isPremium3000Unlocked = PlatformUtils.IsSuperiorBundleUnlocked();
+            if (isAdFreeUser || isPremium3000Unlocked)
+            {
+                return false;
+            }
+        }
+
+        return AndroidAdBridge.Instance.IsAdLoadedWhenShow(viewId);
+    }
+}
+
+/// <summary>
+/// One rewarded video placement: a bridge view id plus the event names dispatched for its
+/// callbacks.
+/// </summary>
+public class AppRewardAd
+{
+    public static AppRewardAd Double = new AppRewardAd(7, "doubleVideoLoaded", "doubleVideoRewarded", "doubleVideoClosed", "doubleVideoClicked");
+
+    public static AppRewardAd Hint = new AppRewardAd(3, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
+
+    public static AppRewardAd FreeCoin = new AppRewardAd(4, "freeCoinVideoLoaded", "freeCoinVideoRewarded", "freeCoinVideoClosed", "freeCoinVideoClicked");
+
+    public static AppRewardAd ScratchCard = new AppRewardAd(31, "SCVideoLoaded", "SCVideoRewarded", "SCVideoClosed", "SCVideoClicked");
+
+    public static AppRewardAd Relive = new AppRewardAd(9, "reliveVideoLoaded", "reliveVideoRewarded", "reliveVideoClosed", "reliveVideoClicked");
+
+    public static AppRewardAd MoreTime = new AppRewardAd(10, "moreTimeVideoLoaded", "moreTimeVideoRewarded", "moreTimeVideoClosed", "moreTimeVideoClicked");
+    
+    /// <summary>
+    /// HintTest1 and HintTest2 reuse the Hint event names, so listeners cannot tell which of the
+    /// three view ids fired.
+    /// </summary>
+    public static AppRewardAd HintTest1 = new AppRewardAd(17, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
+
+    public static AppRewardAd HintTest2 = new AppRewardAd(18, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
+
+    public AppRewardAd(int viewId, string eventLoaded, string eventRewarded, string eventClosed, string eventClicked)
+    {
+        ViewId = viewId;
+        EventLoaded = eventLoaded;
+        EventRewarded = eventRewarded;
+        EventClosed = eventClosed;
+        EventClicked = eventClicked;
+    }
+
+    public System.Action OnVideoLoaded { get; set; }
+
+    public System.Action OnVideoRewarded { get; set; }
+
+    public System.Action OnVideoClosed { get; set; }
+
+    public System.Action OnVideoClicked { get; set; }
+    
+    public System.Action OnVideoFailure { get; set; }
+
+    public int ViewId { get; private set; }
+
+    public string EventLoaded { get; private set; }
+
+    public string EventRewarded { get; private set; }
+
+    public string EventClosed { get; private set; }
+
+    public string EventClicked { get; private set; }
+
+    /// <summary>
+    /// Wraps each callback in a null check so the actions can be assigned or cleared after
+    /// registration without re-registering.
+    /// </summary>
+    public void RegisterCallbacks(AndroidAdBridge adBridge)
+    {
+        adBridge.RegisterAdLoaded(
+            ViewId, delegate() {
+                if(OnVideoLoaded != null)
+                {
+                    OnVideoLoaded();
+                }
+            });
+
+        adBridge.RegisterAdRewarded(ViewId, delegate {
+            if(OnVideoRewarded != null)
+            {
+                OnVideoRewarded();
+            }
+        });
+
+        adBridge.RegisterAdClicked(ViewId, delegate {
+            if(OnVideoClicked != null)
+            {
+                OnVideoClicked();
+            }
+        });
+
+        adBridge.RegisterAdFailure(ViewId, delegate {
+            if(OnVideoFailure != null)
+            {
+                OnVideoFailure();
+            }
+        });
+        
+        // The closed handler runs OnVideoClosed first, then reloads only when the bridge reports
+        // reload-on-close for this view id.
+        adBridge.RegisterAdClosed(ViewId, delegate {
+            if(OnVideoClosed != null)
+            {
+                OnVideoClosed();
+            }
+
+            if(AndroidAdBridge.Instance.IsLoadAdOnVideoClose(ViewId))
+            {
+                adBridge.LoadAd(ViewId);
+            }
+        });
+    }
+
+    public void LoadAd()
+    {
+        AndroidAdBridge.Instance.LoadAd(ViewId);
+    }
+
+    public bool IsLoaded()
+    {
+        return AndroidAdBridge.Instance.IsAdLoaded(ViewId);
+    }
+
+    public bool IsLoadedWhenShow()
+    {
+        return AndroidAdBridge.Instance.IsAdLoadedWhenShow(ViewId);
+    }
+
+    public void ShowAd()
+    {
+        AndroidAdBridge.Instance.ShowAd(ViewId);
+    }
+}

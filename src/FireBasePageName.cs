@@ -1,0 +1,28 @@
+/// <summary>
+/// These const strings are copied into every calling assembly, so changing one requires rebuilding
+/// its callers. Matching is case-sensitive, and the iap names are lowercase.
+/// </summary>
+public static class FireBasePageName
+{
+	public const string PAGE_LIVE_EMPTY_SHOW = "Live_empty_show";
+
+	public const string PAGE_LIVE_STATUS_SHOW = "Live_status_show";
+
+	public const string PAGE_STORE_SHOW = "Store_show";
+
+	public const string PAGE_TIMEISUP_SHOW = "Timeisup_show";
+
+	public const string PAGE_FINISH_SHOW = "Finish_show";
+
+	public const string PAGE_TIMEOUT_SHOW = "Timeout_show";
+
+	public const string PAGE_FD4_LEVEL_REMINDER_SHOW = "Fd4_level_reminder_show";
+
+	public const string PAGE_FD4_LEVEL_WIN_SHOW = "Fd4_level_win_show";
+
+	public const string PAGE_FD4_LEVEL_FAIL_SHOW = "Fd4_level_fail_show";
+
+	public const string PAGE_IAP_FLOAT_BTN_SHOW = "iap_float_btn_show";
+
+	public const string PAGE_IAP_GUIDE_DIALOG_SHOW = "iap_guide_dialog_show";
+}
