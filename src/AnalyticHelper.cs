@@ -1,4 +1,3 @@
-using Welmeza.HTF;
 using System.Text;
 using UnityEngine;
 

@@ -6,6 +6,14 @@ using UnityEngine;
 /// </summary>
 public class AppInterstialAd
 {
+    public static class ENUM_INTERSTIAL_ID
+    {
+        public const int FirstCoinAd = AdViewIDConstants.Win;
+        public const int HintAd1 = AdViewIDConstants.HINT_TEST3;
+        public const int HintAd2 = AdViewIDConstants.HINT_TEST2;
+        public const int HintAd3 = AdViewIDConstants.HINT_TEST1;
+    }
+
     public AppInterstialAd()
     {
     }

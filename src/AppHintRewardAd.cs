@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using PopPile;
 
 /// <summary>
 /// Rewarded ads for app hint, coin hint and related rewards.

@@ -235,23 +235,3 @@ public class CaseInfoDialog : Dialog<CaseInfoDialogContext>
     }
 
 }
-
-public class CaseInfoDialogContext : DialogContext
-{
-    public CaseInfoDialogContext(int chapter, bool isStart, float delay, InHouseAdLargeImg inHouseAdLargeImg, bool isVideoAdCheat, bool isChapterEnd) : base(null)
-    {
-        Chapter = chapter;
-        IsStart = isStart;
-        PlayDelay = delay;
-        IsVideoAdCheat = isVideoAdCheat;
-        IsChapterEnd = isChapterEnd;
-        InHouseAdLargeImg = inHouseAdLargeImg;
-    }
-
-    public int Chapter { get; private set; }
-    public bool IsStart { get; private set; }
-
-    public bool IsVideoAdCheat { get; private set; }
-    public bool IsChapterEnd { get; private set; }
-    public InHouseAdLargeImg InHouseAdLargeImg { get; private set; }
-}

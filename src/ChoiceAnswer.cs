@@ -1,4 +1,4 @@
-using Reg;
+using static Reg;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -47,7 +47,7 @@ public class ChoiceAnswer : MonoBehaviour, IPointerClickHandler
             int answerCount = ShowAnswerEffect();
             // Waits 1.1 s per clue effect plus one more, e.g. 3 clues give 4.4 s.
             Timer.Schedule(1.1f * (answerCount + 1), () => {
-                GameEvents.GameAnswerRightEvent();
+                GameEvents.GameAnswerRightEvent.Invoke();
             }, this);
             var go = Instantiate(correctMarkPrefab, rect.transform);
             // answerOrder is 1-based.
@@ -95,7 +95,7 @@ public class ChoiceAnswer : MonoBehaviour, IPointerClickHandler
         for (int i = 0; i < chapterInfo.LevelList.Length; i++) {
             var levelInfo = chapterInfo.LevelList[i];
             for (int j = 0; j < levelInfo.Clues.Length; j++) {
-                GameEvents.GameAnswerRightEffectEvent((Vector2)cluesTarget[answerCount].position, answerCount, levelInfo);
+                GameEvents.GameAnswerRightEffectEvent.Invoke((Vector2)cluesTarget[answerCount].position, answerCount, levelInfo);
                 answerCount++;
             }
         }

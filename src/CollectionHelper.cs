@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Welmeza.HTF;
 using System;
 
 public static class CollectionHelper

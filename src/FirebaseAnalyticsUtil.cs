@@ -2,7 +2,7 @@ using SimpleJSON;
 
 public static class FirebaseAnalyticsUtil
 {
-    public static void SendEvent(string eventName, string json)
+    public static void SendEvent(string eventName, string json = null)
     {
         PlatformUtils.ReportEventByFireBase(eventName, json);
     }

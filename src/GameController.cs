@@ -1,12 +1,10 @@
 using DG.Tweening;
-using Reg;
-using Reg.CaseFile;
+using static Reg;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using RegEventDispatcher = Reg.EventDispatcher;
 
 /// <summary>
 /// Per-level controller: owns game state, timer reactions, hint flow across ad modes, synopsis and
@@ -15,6 +13,7 @@ using RegEventDispatcher = Reg.EventDispatcher;
 /// </summary>
 public class GameController : BaseController
 {
+	private static AppEventDispatcher RegEventDispatcher => Reg.EventDispatcher;
 	private const float TIME_DELAY_AFTER_COLLECT_CLUE = 2.8f;
 	private const float TIME_WAIT_SHOW_HINT_BTN_ANIM = 10f;
 

@@ -6,5 +6,7 @@ public enum ParticleMoveType
 	LeftUp,
 	LeftUpSmall,
 	RightUpSmall,
-	Circle
+	Circle,
+	Up,
+	Down
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
-using Reg;
+using static Reg;
 
-public class PaymentController : Reg.MonoSingleton<PaymentController>
+public class PaymentController : MonoSingleton<PaymentController>
 {
     Vector3 fromPosition;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Reg;
+using static Reg;
 
 /// <summary>
 /// Carries the chapter and whether it is the start; PlayDelay stays 0 with the shorter constructor.

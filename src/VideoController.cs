@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Reg;
+using static Reg;
 using UnityEngine;
 
 /// <summary>

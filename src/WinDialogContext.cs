@@ -1,7 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Reg;
+using static Reg;
 
 /// <summary>
 /// Win-screen data; IsVideoAdCheat and IsChapterEnd are false when the four-argument constructor is
