@@ -213,3 +213,159 @@ public class AppRewardAd
         AndroidAdBridge.Instance.ShowAd(ViewId);
     }
 }
+
+/// <summary>
+/// Receiver of the ad SDK's messages on the scene object "AndroidAdBridge": asks the Java side to
+/// load and show ads by view id, keeps which ids hold a loaded ad, and calls the callbacks
+/// registered for an id when the SDK answers. The first bridge stays across scenes; a later copy
+/// from another scene removes itself.
+/// </summary>
+public class AndroidAdBridge : MonoBehaviour
+{
+    public static AndroidAdBridge Instance { get; private set; }
+
+    private AndroidJavaClass adSdk;
+
+    // An ad is loaded from the SDK's loaded answer until it is shown or a later load fails.
+    private System.Collections.Generic.HashSet<int> loadedViewIds = new System.Collections.Generic.HashSet<int>();
+
+    private System.Collections.Generic.Dictionary<int, System.Action> loadedCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
+    private System.Collections.Generic.Dictionary<int, System.Action> rewardedCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
+    private System.Collections.Generic.Dictionary<int, System.Action> clickedCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
+    private System.Collections.Generic.Dictionary<int, System.Action> failureCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
+    private System.Collections.Generic.Dictionary<int, System.Action> closedCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
+
+    void Awake()
+    {
+        if (Instance != null)
+        {
+            // Inactive at once, so the SDK's messages (sent to the object found by name) keep
+            // reaching the bridge that holds the loaded ads and the registered callbacks.
+            gameObject.SetActive(false);
+            Destroy(gameObject);
+            return;
+        }
+
+        Instance = this;
+        DontDestroyOnLoad(gameObject);
+        adSdk = new AndroidJavaClass(Application.identifier + ".ads.AdSdk");
+        VideoController.Instance.Setup(this);
+    }
+
+    public void LoadAd(int viewId)
+    {
+        adSdk.CallStatic("loadAd", viewId);
+    }
+
+    public void ShowAd(int viewId)
+    {
+        if (!loadedViewIds.Remove(viewId))
+        {
+            logMsg("ShowAd: no ad loaded for view " + viewId);
+            return;
+        }
+
+        adSdk.CallStatic("showAd", viewId);
+    }
+
+    public bool IsAdLoaded(int viewId)
+    {
+        return loadedViewIds.Contains(viewId);
+    }
+
+    /// <summary>
+    /// Asks for a load when none is there, so a later try can find one.
+    /// </summary>
+    public bool IsAdLoadedWhenShow(int viewId)
+    {
+        if (!IsAdLoaded(viewId))
+        {
+            LoadAd(viewId);
+            return false;
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Rewarded videos reload after they close; interstitials are reloaded by the code that shows
+    /// them.
+    /// </summary>
+    public bool IsLoadAdOnVideoClose(int viewId)
+    {
+        return VideoController.ads.Exists(ad => ad.ViewId == viewId);
+    }
+
+    public void RegisterAdLoaded(int viewId, System.Action cb)
+    {
+        Register(loadedCallbacks, viewId, cb);
+    }
+
+    public void RegisterAdRewarded(int viewId, System.Action cb)
+    {
+        Register(rewardedCallbacks, viewId, cb);
+    }
+
+    public void RegisterAdClicked(int viewId, System.Action cb)
+    {
+        Register(clickedCallbacks, viewId, cb);
+    }
+
+    public void RegisterAdFailure(int viewId, System.Action cb)
+    {
+        Register(failureCallbacks, viewId, cb);
+    }
+
+    public void RegisterAdClosed(int viewId, System.Action cb)
+    {
+        Register(closedCallbacks, viewId, cb);
+    }
+
+    public void logMsg(string msg)
+    {
+        Debug.Log("AndroidAdBridge: " + msg);
+    }
+
+    private void OnAdLoaded(string viewId)
+    {
+        loadedViewIds.Add(int.Parse(viewId));
+        CallRegistered(loadedCallbacks, viewId);
+    }
+
+    private void OnAdFailed(string viewId)
+    {
+        loadedViewIds.Remove(int.Parse(viewId));
+        CallRegistered(failureCallbacks, viewId);
+    }
+
+    private void OnAdRewarded(string viewId)
+    {
+        CallRegistered(rewardedCallbacks, viewId);
+    }
+
+    private void OnAdClicked(string viewId)
+    {
+        CallRegistered(clickedCallbacks, viewId);
+    }
+
+    private void OnAdClosed(string viewId)
+    {
+        CallRegistered(closedCallbacks, viewId);
+    }
+
+    private static void Register(System.Collections.Generic.Dictionary<int, System.Action> callbacks, int viewId, System.Action cb)
+    {
+        System.Action registered;
+        callbacks.TryGetValue(viewId, out registered);
+        callbacks[viewId] = registered + cb;
+    }
+
+    private static void CallRegistered(System.Collections.Generic.Dictionary<int, System.Action> callbacks, string viewId)
+    {
+        System.Action registered;
+        if (callbacks.TryGetValue(int.Parse(viewId), out registered))
+        {
+            registered();
+        }
+    }
+}

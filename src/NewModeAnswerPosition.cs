@@ -1,0 +1,4 @@
+public class NewModeAnswerPosition
+{
+	public int Order { get; set; }
+}

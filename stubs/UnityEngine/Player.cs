@@ -1,0 +1,255 @@
+// Stand-in for Unity's player (the host's part): loads the first scene, "Home", then reads
+// commands, one a line, from standard input. `screen` is the renderer's stand-in: it prints the
+// active objects as a tree, with each Text's text and the Buttons. Tests drive it in process.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+	public static class Player
+	{
+		internal static bool quitRequested;
+		internal static string currentScene;
+
+		public static int Main(string[] args)
+		{
+			Boot();
+			string line;
+			while (!quitRequested && (line = Console.ReadLine()) != null)
+			{
+				Execute(line);
+			}
+			return 0;
+		}
+
+		public static void Boot()
+		{
+			SceneManagement.SceneManager.LoadScene("Home");
+			EngineLoop.Frame();
+		}
+
+		/// <summary>
+		/// Runs one command, then one frame. False once the program has ended.
+		/// </summary>
+		public static bool Execute(string line)
+		{
+			string[] parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0)
+			{
+				return !quitRequested;
+			}
+			try
+			{
+				Run(parts);
+			}
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+			{
+				Console.WriteLine("bad command: " + line);
+			}
+			if (!quitRequested)
+			{
+				EngineLoop.Frame();
+			}
+			return !quitRequested;
+		}
+
+		private static void Run(string[] parts)
+		{
+			switch (parts[0])
+			{
+				case "screen":
+					Console.Write(ScreenText());
+					break;
+				case "click":
+					Click(parts[1]);
+					break;
+				case "call":
+					Call(parts[1], parts.Length > 2 ? string.Join(" ", parts.Skip(2)) : null);
+					break;
+				case "tap":
+					Tap(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
+					break;
+				case "back":
+					EngineLoop.escapeDown = true;
+					break;
+				case "wait":
+					int frames = (int)Math.Round(float.Parse(parts[1], CultureInfo.InvariantCulture) / EngineLoop.FrameTime);
+					for (int i = 0; i < frames && !quitRequested; i++)
+					{
+						EngineLoop.Frame();
+					}
+					break;
+				case "quit":
+					quitRequested = true;
+					break;
+				default:
+					Console.WriteLine("unknown command: " + parts[0] + " (screen, click, call, tap, back, wait, quit)");
+					break;
+			}
+		}
+
+		private static string ScreenText()
+		{
+			var text = new StringBuilder();
+			text.AppendLine("[scene " + currentScene + "]");
+			foreach (GameObject root in EngineLoop.roots.ToArray())
+			{
+				Print(root, 0, text);
+			}
+			return text.ToString();
+		}
+
+		private static void Print(GameObject go, int depth, StringBuilder text)
+		{
+			if (!go.activeSelf || go.destroyed)
+			{
+				return;
+			}
+			text.Append(' ', depth * 2).Append(go.name);
+			foreach (Component c in go.components)
+			{
+				switch (c)
+				{
+					case Text label:
+						text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+						break;
+					case Button button:
+						text.Append(button.interactable ? " [button]" : " [button, not interactable]");
+						break;
+					case InputField input:
+						text.Append(" [input \"").Append(input.text).Append("\"]");
+						break;
+					case AudioSource source when source.isPlaying:
+						text.Append(" [playing]");
+						break;
+				}
+			}
+			text.AppendLine();
+			foreach (Transform child in go.transform.children)
+			{
+				Print(child.gameObject, depth + 1, text);
+			}
+		}
+
+		/// <summary>
+		/// The newest active object of that name (or path) that has the wanted component.
+		/// </summary>
+		private static T Find<T>(string name) where T : class
+		{
+			return EngineLoop.LiveObjects(true).Where(go => go.Matches(name)).Select(go => go.GetComponent<T>()).LastOrDefault(c => c != null);
+		}
+
+		private static void Click(string name)
+		{
+			Button button = Find<Button>(name);
+			if (button == null)
+			{
+				Console.WriteLine("no button " + name);
+			}
+			else if (!button.interactable || !button.enabled)
+			{
+				Console.WriteLine(name + " is not interactable");
+			}
+			else
+			{
+				EngineLoop.Guard(button.onClick.Invoke);
+			}
+		}
+
+		private static void Call(string target, string argument)
+		{
+			int dot = target.LastIndexOf('.');
+			string typeName = target.Substring(0, dot);
+			string methodName = target.Substring(dot + 1);
+			MonoBehaviour component = EngineLoop.LiveObjects(true).SelectMany(go => go.components.OfType<MonoBehaviour>())
+				.LastOrDefault(c => c.enabled && IsA(c.GetType(), typeName));
+			if (component == null)
+			{
+				Console.WriteLine("no active " + typeName);
+				return;
+			}
+			MethodInfo method = EngineLoop.FindMethod(component.GetType(), methodName, argument == null ? 0 : 1);
+			if (method == null)
+			{
+				Console.WriteLine("no method " + target);
+				return;
+			}
+			object[] args = argument == null ? null : new[] { Parse(argument, method.GetParameters()[0].ParameterType) };
+			object result = EngineLoop.Invoke(component, method, args);
+			if (method.ReturnType != typeof(void))
+			{
+				Console.WriteLine(result);
+			}
+		}
+
+		private static bool IsA(Type type, string name)
+		{
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				if (t.Name == name || (t.IsGenericType && t.Name.StartsWith(name + "`")))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static object Parse(string argument, Type type)
+		{
+			if (type.IsEnum)
+			{
+				return Enum.Parse(type, argument);
+			}
+			return type == typeof(string) ? argument : Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// A click at a local point of the object, given to the nearest pointer-click handler at or
+		/// above it, with the screen position worked out by the transforms (world origin at the
+		/// screen centre).
+		/// </summary>
+		private static void Tap(string name, float x, float y)
+		{
+			GameObject go = EngineLoop.LiveObjects(true).LastOrDefault(o => o.Matches(name));
+			if (go == null)
+			{
+				Console.WriteLine("no object " + name);
+				return;
+			}
+			IPointerClickHandler handler = null;
+			for (Transform t = go.transform; t != null && handler == null; t = t.parent)
+			{
+				handler = t.gameObject.GetComponent<IPointerClickHandler>();
+			}
+			if (handler == null)
+			{
+				Console.WriteLine(name + " takes no taps");
+				return;
+			}
+			Vector3 world = go.transform.position + Transform.Scale(go.transform.lossyScale, new Vector3(x, y, 0));
+			var screenPoint = new Vector2(world.x + Screen.width / 2f, world.y + Screen.height / 2f);
+			var data = new PointerEventData { position = screenPoint, pressPosition = screenPoint };
+			EngineLoop.Guard(() => handler.OnPointerClick(data));
+		}
+	}
+
+	public static class RectTransformUtility
+	{
+		/// <summary>
+		/// The exact inverse of the player's tap: the screen point less the screen centre, less
+		/// the rect's world position, over its world scale.
+		/// </summary>
+		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+		{
+			Vector3 position = rect.position;
+			Vector3 scale = rect.lossyScale;
+			localPoint = new Vector2((screenPoint.x - Screen.width / 2f - position.x) / scale.x, (screenPoint.y - Screen.height / 2f - position.y) / scale.y);
+			return true;
+		}
+	}
+}
