@@ -6,7 +6,8 @@ using UnityEngine;
 public class AppStartBridge : MonoBehaviour
 {
 	private Action<string, Dictionary<string, string>> interAppAction;
-	private Action<string> keywordUpdateAction;
+	// Static: every scene has its own bridge, while LevelManager listens for the whole run.
+	private static Action<string> keywordUpdateAction;
 
 	public static AppStartBridge Instance { get; private set; }
 

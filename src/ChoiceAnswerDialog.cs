@@ -31,10 +31,8 @@ public class ChoiceAnswerDialog : Dialog<ChoiceAnswerDialogContext>
 
     private void AnswerRight()
     {
-        // Close already opens the win dialog, so this path opens WinDialog twice with the same
-        // arguments.
+        // Close opens the win dialog.
         Close();
-        DialogUtil.ShowDialogWithContext<WinDialogContext>("WinDialog", new WinDialogContext(dialogContext.Chapter, dialogContext.Level, dialogContext.FloatVideoAd, dialogContext.InHouseAdLargeImg, dialogContext.IsVideoAdCheat, dialogContext.IsChapterEnd));
     }
 
     private void OnDestroy()

@@ -1,6 +1,7 @@
 /// <summary>
 /// A default instance is a Coin item with value 0 and chance 0.
 /// </summary>
+[System.Serializable]
 public struct SpinRewardItemValue
 {
 	public SpinRewardItemType itemType;

@@ -8,7 +8,8 @@ using DG.Tweening;
 public class TransitionHelper: MonoBehaviour
 {
 	/// <summary>
-	/// Set in Awake, so the most recently awoken helper wins.
+	/// The first helper is kept across scene loads, so the fade-out it started after a load still
+	/// runs; the copy placed in the next scene removes itself.
 	/// </summary>
 	private static TransitionHelper instance = null;
 	public static TransitionHelper Instance => instance;
@@ -21,7 +22,13 @@ public class TransitionHelper: MonoBehaviour
 
 	void Awake ()
 	{
-		instance = this;	
+		if (instance != null)
+		{
+			Destroy (gameObject);
+			return;
+		}
+		instance = this;
+		DontDestroyOnLoad (gameObject);
 	}
 
 	public void CrossFadeRefresh (string sceneName)

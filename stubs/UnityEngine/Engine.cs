@@ -67,15 +67,19 @@ namespace UnityEngine
 			}
 			SceneManagement.SceneManager.LoadPending();
 
-			List<MonoBehaviour> behaviours = ActiveBehaviours();
-			while (behaviours.Any(b => !b.started))
+			// Start runs before a behaviour's first Update, also for those that an earlier Start made.
+			Func<MonoBehaviour, bool> due = b => !b.started && b && b.enabled && b.gameObject.activeInHierarchy;
+			List<MonoBehaviour> behaviours;
+			while ((behaviours = ActiveBehaviours()).Any(due))
 			{
-				foreach (MonoBehaviour b in behaviours.Where(b => !b.started))
+				foreach (MonoBehaviour b in behaviours.Where(due).ToList())
 				{
-					b.started = true;
-					Send(b, "Start");
+					if (due(b))
+					{
+						b.started = true;
+						Send(b, "Start");
+					}
 				}
-				behaviours = ActiveBehaviours();
 			}
 			SendAll(behaviours, "FixedUpdate");
 			SendAll(behaviours, "Update");
@@ -96,7 +100,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in behaviours)
 			{
-				if (b && b.enabled && b.gameObject.activeInHierarchy)
+				if (b && b.started && b.enabled && b.gameObject.activeInHierarchy)
 				{
 					Send(b, message);
 				}
@@ -393,11 +397,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static string identifier => "com.example.detective";
 
-		public static void Quit()
-		{
-			PlayerPrefs.Save();
-			Player.quitRequested = true;
-		}
+		public static void Quit() => Player.quitRequested = true;
 
 		public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
 	}

@@ -55,6 +55,11 @@ namespace UnityEngine
 			{
 				EngineLoop.Frame();
 			}
+			if (quitRequested)
+			{
+				// Like Unity, PlayerPrefs are written to disk when the application quits.
+				PlayerPrefs.Save();
+			}
 			return !quitRequested;
 		}
 
@@ -74,6 +79,9 @@ namespace UnityEngine
 				case "tap":
 					Tap(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
 					break;
+				case "type":
+					TypeText(parts[1], string.Join(" ", parts.Skip(2)));
+					break;
 				case "back":
 					EngineLoop.escapeDown = true;
 					break;
@@ -88,7 +96,7 @@ namespace UnityEngine
 					quitRequested = true;
 					break;
 				default:
-					Console.WriteLine("unknown command: " + parts[0] + " (screen, click, call, tap, back, wait, quit)");
+					Console.WriteLine("unknown command: " + parts[0] + " (screen, click, call, tap, type, back, wait, quit)");
 					break;
 			}
 		}
@@ -158,6 +166,22 @@ namespace UnityEngine
 			else
 			{
 				EngineLoop.Guard(button.onClick.Invoke);
+			}
+		}
+
+		/// <summary>
+		/// What a person types into the named input field replaces its text.
+		/// </summary>
+		private static void TypeText(string name, string text)
+		{
+			InputField input = Find<InputField>(name);
+			if (input == null)
+			{
+				Console.WriteLine("no input field " + name);
+			}
+			else
+			{
+				input.text = text;
 			}
 		}
 
