@@ -1,49 +1,15 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 /// <summary>
-/// The coin counter on a header button: shows the coins and opens the shop when the button is
-/// clicked. AddCoinsAnimation flies its coins to it.
+/// The coin counter on a header button: shows the coins and opens the shop. AddCoinsAnimation flies
+/// its coins to it.
 /// </summary>
-[RequireComponent(typeof(Button))]
-public class CoinGroup : MonoBehaviour
+public class CoinGroup : HeaderCounter
 {
-	[SerializeField]
-	private Text countText;
+	protected override UnityIntEvent ChangeEvent => GameEvents.CoinChangeEvent;
 
-	private string logTag;
+	protected override string DialogName => "ShopDialog";
 
-	void Start()
+	protected override string CountText()
 	{
-		GetComponent<Button>().onClick.AddListener(OnClick);
-		GameEvents.CoinChangeEvent.AddListener(UpdateCount);
-		UpdateCount(WalletManager.Instance.Coins);
-	}
-
-	private void OnDestroy()
-	{
-		GameEvents.CoinChangeEvent.RemoveListener(UpdateCount);
-	}
-
-	/// <summary>
-	/// The name recorded as user behaviour when the button is clicked; none is recorded until set.
-	/// </summary>
-	public void SetLogTag(string tag)
-	{
-		logTag = tag;
-	}
-
-	private void UpdateCount(int coins)
-	{
-		countText.text = coins.ToString();
-	}
-
-	private void OnClick()
-	{
-		DialogUtil.ShowDialog("ShopDialog");
-		if (logTag != null)
-		{
-			FirebaseAnalyticsUtil.recordUserBehavior(logTag);
-		}
+		return WalletManager.Instance.Coins.ToString();
 	}
 }

@@ -33,7 +33,16 @@ namespace DG.Tweening
 				Tween tween = running[i];
 				if (!tween.killed && !tween.inSequence)
 				{
-					tween.Step(tween.unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+					try
+					{
+						tween.Step(tween.unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+					}
+					catch (System.Exception e)
+					{
+						// Like DOTween, a callback that throws is logged and ends only its own tween.
+						tween.killed = true;
+						Debug.LogException(e);
+					}
 				}
 			}
 			running.RemoveAll(tween => tween.killed || tween.inSequence);

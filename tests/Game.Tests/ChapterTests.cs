@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -11,35 +10,21 @@ namespace Game.Tests
 	/// </summary>
 	public class ChapterTests
 	{
-		private static string Prefs(string json)
+		/// <summary>
+		/// From a level, pause and open the level list; returns its screen.
+		/// </summary>
+		private static string LevelList(GameRun game)
 		{
-			string path = Path.GetTempFileName();
-			File.WriteAllText(path, json);
-			return path;
-		}
-
-		private static int Count(string text, string part)
-		{
-			return Regex.Matches(text, Regex.Escape(part)).Count;
+			return Saved.Pause(game, "btnLevelList", "wait 2", "screen");
 		}
 
 		/// <summary>
-		/// Finds the three differences of the picture on screen; the win follows.
+		/// From a level, open the level list; then the titles of its chapter pages, from the first
+		/// to the last, joined by "|".
 		/// </summary>
-		private static void Solve(GameRun game, int levelId)
+		private static string ChapterTitles(GameRun game)
 		{
-			string picture = string.Format("upContainer/Picture_{0:000}(Clone)", levelId);
-			game.Do("tap " + picture + " -300 150", "wait 1", "tap " + picture + " 100 -50", "wait 1", "tap " + picture + " 350 200");
-		}
-
-		/// <summary>
-		/// From a level, pause and open the level list; then the title of every chapter page, from
-		/// the first to the last.
-		/// </summary>
-		private static string[] ChapterTitles(GameRun game)
-		{
-			game.Do("call GameController.OnPauseClick", "wait 1", "click btnLevelList", "wait 2");
-			string screen = game.Screen();
+			string screen = LevelList(game);
 			for (int i = 0; i < 9 && screen.Contains("btnLeft [button]"); i++)
 			{
 				screen = game.Do("click btnLeft", "wait 1", "screen");
@@ -50,7 +35,7 @@ namespace Game.Tests
 				screen = game.Do("click btnRight", "wait 1", "screen");
 				pages += screen;
 			}
-			return Regex.Matches(pages, "currentLevelText \"(.*)\"").Select(m => m.Groups[1].Value).ToArray();
+			return string.Join("|", Regex.Matches(pages, "currentLevelText \"(.*)\"").Select(m => m.Groups[1].Value));
 		}
 
 		[Fact]
@@ -58,25 +43,25 @@ namespace Game.Tests
 		{
 			using (var game = new GameRun())
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2", "call GameController.OnPauseClick", "wait 1", "click btnLevelList", "wait 2");
-				string list = game.Screen();
+				Saved.Play(game);
+				string list = LevelList(game);
 				Assert.Contains("[scene LevelList]", list);
 				Assert.Contains("currentLevelText \"The Stolen Necklace\"", list);
 				Assert.Contains("LevelItemNext(Clone) [button]\n          count \"01\"", list);
-				Assert.Equal(2, Count(list, "LevelItemLocked(Clone)"));
+				Assert.Equal(2, Saved.Count(list, "LevelItemLocked(Clone)"));
 				Assert.Contains("btnRight [button]", list);
 				Assert.DoesNotContain("btnLeft", list);
 				string next = game.Do("click btnRight", "wait 1", "screen");
 				Assert.Contains("currentLevelText \"Murder at the Manor\"", next);
-				Assert.Equal(5, Count(next, "LevelItemLocked(Clone)"));
+				Assert.Equal(5, Saved.Count(next, "LevelItemLocked(Clone)"));
 				Assert.Contains("btnLeft [button]", next);
 				Assert.Contains("currentLevelText \"The Stolen Necklace\"", game.Do("click btnLeft", "wait 1", "screen"));
 				string level = game.Do("call LevelItem.GoToThisLevel", "wait 1", "screen");
 				Assert.Contains("[scene Level]", level);
 				Assert.Contains("title \"The Stolen Necklace\"\n  subTitle \"Level 1\"", level);
-				game.Do("call GameController.OnPauseClick", "wait 1", "click btnLevelList", "wait 2");
+				LevelList(game);
 				Assert.Contains("[scene Home]", game.Do("back", "wait 2", "screen"));
-				Assert.DoesNotContain("Exception", game.Errors);
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -89,53 +74,53 @@ namespace Game.Tests
 				Assert.Contains("tile \"THE STOLEN NECKLACE\"\n  mission", start);
 				Assert.Contains("digitTime \"\"", start);
 				Assert.Contains("digitTime \"00:57\"", game.Do("call CaseInfoDialog.OnContinueClick", "wait 3", "screen"));
-				Assert.DoesNotContain("Exception", game.Errors);
+				Saved.NoErrors(game);
 			}
 			// Chapter 2's last level has no ending view: the case file closes the chapter.
-			using (var game = new GameRun(prefsFile: Prefs("{\"current_chapter\":2,\"current_lvl\":3,\"passed_chapter\":1,\"passed_lvl\":2}")))
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"current_chapter\":2,\"current_lvl\":3,\"passed_chapter\":1,\"passed_lvl\":2}")))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2");
-				Solve(game, 6);
+				Saved.Play(game);
+				Saved.Solve(game, 6);
 				string end = game.Do("wait 6", "screen");
 				Assert.Contains("tile \"MURDER AT THE MANOR\"\n  caseClosed", end);
-				Assert.Equal(3, Count(end, "ClueImage(Clone)\n        ClueImage(Clone)"));
+				Assert.Equal(3, Saved.Count(end, "ClueImage(Clone)\n        ClueImage(Clone)"));
 				Assert.Contains("WinDialog(Clone)", game.Do("call CaseInfoDialog.OnContinueClick", "wait 2", "screen"));
-				Assert.DoesNotContain("Exception", game.Errors);
+				Saved.NoErrors(game);
 			}
 		}
 
 		[Fact]
 		public void ChapterEndPlaysItsEndingOrForAReferredPlayerItsChoiceAnswer()
 		{
-			using (var game = new GameRun(prefsFile: Prefs("{\"current_lvl\":3,\"passed_lvl\":2}")))
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"current_lvl\":3,\"passed_lvl\":2}")))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2");
-				Solve(game, 3);
+				Saved.Play(game);
+				Saved.Solve(game, 3);
 				string ending = game.Do("wait 6", "screen");
 				Assert.Contains("End003(Clone)", ending);
 				Assert.DoesNotContain("WinDialog", ending);
 				string win = game.Do("wait 5", "screen");
 				Assert.DoesNotContain("End003(Clone)", win);
-				Assert.Equal(1, Count(win, "WinDialog(Clone)"));
-				Assert.DoesNotContain("Exception", game.Errors);
+				Assert.Equal(1, Saved.Count(win, "WinDialog(Clone)"));
+				Saved.NoErrors(game);
 			}
 			// With a keyword the ghost chapter comes first and ends with its choice.
-			using (var game = new GameRun(host: "{\"refer_keyword\":\"ghost\"}", prefsFile: Prefs("{\"current_lvl\":3,\"passed_lvl\":2}")))
+			using (var game = new GameRun(host: "{\"refer_keyword\":\"ghost\"}", prefsFile: Saved.Prefs("{\"current_lvl\":3,\"passed_lvl\":2}")))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2");
-				Solve(game, 9);
+				Saved.Play(game);
+				Saved.Solve(game, 9);
 				string choice = game.Do("wait 6", "screen");
 				Assert.Contains("ChoiceAnswerDialog(Clone)", choice);
 				Assert.Contains("container\n    Choice_003(Clone)", choice);
-				Assert.Equal(3, Count(choice, "ClueImage(Clone)\n        ClueImage(Clone)"));
+				Assert.Equal(3, Saved.Count(choice, "ClueImage(Clone)\n        ClueImage(Clone)"));
 				string wrong = game.Do("tap Choice_003(Clone) 300 0", "wait 1", "screen");
 				Assert.Contains("WrongMark(Clone)", wrong);
 				Assert.DoesNotContain("WinDialog", wrong);
 				string win = game.Do("tap Choice_003(Clone) 0 0", "wait 6", "screen");
 				Assert.DoesNotContain("ChoiceAnswerDialog", win);
-				Assert.Equal(1, Count(win, "WinDialog(Clone)"));
-				Assert.Contains("countText \"210\"", win);
-				Assert.DoesNotContain("Exception", game.Errors);
+				Assert.Equal(1, Saved.Count(win, "WinDialog(Clone)"));
+				Assert.Contains(Saved.Coins + "\"210\"", win);
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -143,10 +128,10 @@ namespace Game.Tests
 		public void HiddenLevelAfterAChapterPlaysToItsResultWhoseButtonsWork()
 		{
 			string host = "{\"refer_keyword\":\"ghost\",\"rf_new_mode\":2}";
-			using (var game = new GameRun(host: host, prefsFile: Prefs("{\"current_lvl\":3,\"passed_lvl\":2}")))
+			using (var game = new GameRun(host: host, prefsFile: Saved.Prefs("{\"current_lvl\":3,\"passed_lvl\":2}")))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2");
-				Solve(game, 3);
+				Saved.Play(game);
+				Saved.Solve(game, 3);
 				string story = game.Do("wait 11", "call WinDialog.OnNextClick", "wait 2", "screen");
 				Assert.Contains("[scene NewModeLevel]", story);
 				Assert.Contains("Level_001(Clone)\n          story", story);
@@ -170,7 +155,7 @@ namespace Game.Tests
 				string next = game.Do("call NewModeResultDialog.OnGiveupBtnClicked", "wait 1", "screen");
 				Assert.Contains("[scene Level]", next);
 				Assert.Contains("title \"Murder at the Manor\"\n  subTitle \"Level 1\"", next);
-				Assert.DoesNotContain("Exception", game.Errors);
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -184,11 +169,11 @@ namespace Game.Tests
 		[InlineData("{\"refer_keyword\":\"river\"}", "{\"record_version\":1}", "The River Thief|The Harbour Ghost|The Stolen Necklace|The Clockmaker's Secret|Murder at the Manor")]
 		public void KeywordDecidesTheChapterOrder(string host, string prefs, string titles)
 		{
-			using (var game = new GameRun(host: host, prefsFile: Prefs(prefs)))
+			using (var game = new GameRun(host: host, prefsFile: Saved.Prefs(prefs)))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2");
-				Assert.Equal(titles, string.Join("|", ChapterTitles(game)));
-				Assert.DoesNotContain("Exception", game.Errors);
+				Saved.Play(game);
+				Assert.Equal(titles, ChapterTitles(game));
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -202,24 +187,26 @@ namespace Game.Tests
 				Assert.Contains("title \"The Harbour Ghost\"\n  subTitle \"Level 1\"", level);
 			}
 			// Heard in chapter 1's first level: chapters 1 and 2 swap, on this start and the next.
-			string prefs = Prefs("{}");
+			string prefs = Saved.Prefs("{}");
 			using (var game = new GameRun(prefsFile: prefs))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2", "call AppStartBridge.OnReferKeywordReceived ghost");
-				Assert.Equal("The Stolen Necklace|The Harbour Ghost|Murder at the Manor", string.Join("|", ChapterTitles(game)));
-				Assert.DoesNotContain("Exception", game.Errors);
+				Saved.Play(game);
+				game.Do("call AppStartBridge.OnReferKeywordReceived ghost");
+				Assert.Equal("The Stolen Necklace|The Harbour Ghost|Murder at the Manor", ChapterTitles(game));
+				Saved.NoErrors(game);
 				game.Do("quit");
 			}
 			using (var game = new GameRun(host: "{\"refer_keyword\":\"ghost\"}", prefsFile: prefs))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2");
-				Assert.Equal("The Stolen Necklace|The Harbour Ghost|Murder at the Manor", string.Join("|", ChapterTitles(game)));
+				Saved.Play(game);
+				Assert.Equal("The Stolen Necklace|The Harbour Ghost|Murder at the Manor", ChapterTitles(game));
 			}
 			// Past chapter 1 the order stays.
-			using (var game = new GameRun(prefsFile: Prefs("{\"current_chapter\":2,\"passed_chapter\":1}")))
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"current_chapter\":2,\"passed_chapter\":1}")))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2", "call AppStartBridge.OnReferKeywordReceived ghost");
-				Assert.Equal("The Stolen Necklace|Murder at the Manor", string.Join("|", ChapterTitles(game)));
+				Saved.Play(game);
+				game.Do("call AppStartBridge.OnReferKeywordReceived ghost");
+				Assert.Equal("The Stolen Necklace|Murder at the Manor", ChapterTitles(game));
 			}
 		}
 	}

@@ -11,10 +11,10 @@ namespace Game.Tests
 			{
 				string screen = game.Screen();
 				Assert.Contains("[scene Home]", screen);
-				Assert.Contains("energyGroupButton [button]\n    countText \"5\"", screen);
-				Assert.Contains("coinGroupButton [button]\n    countText \"200\"", screen);
+				Assert.Contains(Saved.Hearts + "\"5\"", screen);
+				Assert.Contains(Saved.Coins + "\"200\"", screen);
 				Assert.Contains("homeBGM [playing]", screen);
-				Assert.DoesNotContain("Exception", game.Errors);
+				Saved.NoErrors(game);
 			}
 		}
 	}

@@ -1,52 +1,15 @@
-using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
 	/// Playing a level from Home: finding differences, winning, losing, hints, pause and back.
-	/// Level pictures are 1024x683 with the differences at (-300,150), (100,-50) and (350,200).
 	/// </summary>
 	public class LevelTests
 	{
 		private const string Up = "upContainer/Picture_001(Clone)";
 		private const string Down = "downContainer/Picture_001(Clone)";
-
-		/// <summary>
-		/// A saved game as a person's phone would have it.
-		/// </summary>
-		private static string Prefs(string json)
-		{
-			string path = Path.GetTempFileName();
-			File.WriteAllText(path, json);
-			return path;
-		}
-
-		/// <summary>
-		/// Play from Home, then close the case file that opens a chapter's first level.
-		/// </summary>
-		private static void StartLevel(GameRun game)
-		{
-			game.Do("call HomeController.OnPlayButtonClicked", "wait 2", "call CaseInfoDialog.OnContinueClick", "wait 1");
-		}
-
-		private static int Clock(string screen)
-		{
-			Match m = Regex.Match(screen, "digitTime \"(\\d\\d):(\\d\\d)\"");
-			return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
-		}
-
-		private static int Count(string text, string part)
-		{
-			return Regex.Matches(text, Regex.Escape(part)).Count;
-		}
-
-		private static void NoErrors(GameRun game)
-		{
-			Assert.DoesNotContain("Exception", game.Errors);
-		}
 
 		[Fact]
 		public void PlayFromHomeOpensChapterOneLevelOneOrEnergyDialogWithoutHearts()
@@ -62,15 +25,15 @@ namespace Game.Tests
 				Assert.Contains("foundCount \"(0/3)\"", screen);
 				Assert.Contains("CaseInfoDialog(Clone)", screen);
 				Assert.DoesNotContain("InternalTransitionObject", screen);
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
-			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			using (var game = new GameRun(prefsFile: Prefs("{\"wm_hearts\":0,\"wm_cdt\":" + now + "}")))
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"wm_hearts\":0,\"wm_cdt\":" + Saved.Now + "}")))
 			{
-				string screen = game.Do("call HomeController.OnPlayButtonClicked", "wait 2", "screen");
+				Saved.Play(game);
+				string screen = game.Screen();
 				Assert.Contains("[scene Home]", screen);
 				Assert.Contains("EnergyDialog(Clone)", screen);
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -81,32 +44,32 @@ namespace Game.Tests
 			using (var game = new GameRun())
 			{
 				prefs = game.PrefsFile;
-				StartLevel(game);
+				Saved.StartLevel(game);
 				string found = game.Do("tap " + Up + " -300 150", "wait 1", "screen");
 				Assert.Contains("foundCount \"(1/3)\"", found);
-				Assert.Equal(2, Count(found, "CorrectMark(Clone)"));
+				Assert.Equal(2, Saved.Count(found, "CorrectMark(Clone)"));
 				Assert.Contains("ClueCollection(Clone)", found);
 				Assert.Contains("[Record] clues left 2", found);
 
-				int before = Clock(found);
+				int before = Saved.Clock(found);
 				string wrong = game.Do("tap " + Down + " 0 0", "screen");
 				Assert.Contains("WrongMark(Clone)", wrong);
 				Assert.Contains("ReduceTimer(Clone) \"-5s\"", wrong);
-				Assert.Equal(before - 5, Clock(wrong));
+				Assert.Equal(before - 5, Saved.Clock(wrong));
 
 				game.Do("tap " + Down + " 100 -50", "tap " + Up + " 350 200");
 				string won = game.Do("wait 6", "screen");
 				Assert.Contains("foundCount \"(3/3)\"", won);
 				Assert.Contains("WinDialog(Clone)", won);
-				Assert.Contains("coinGroupButton [button]\n    countText \"210\"", won);
-				NoErrors(game);
+				Assert.Contains(Saved.Coins + "\"210\"", won);
+				Saved.NoErrors(game);
 			}
 			using (var game = new GameRun(prefsFile: prefs))
 			{
-				Assert.Contains("countText \"210\"", game.Screen());
-				string screen = game.Do("call HomeController.OnPlayButtonClicked", "wait 2", "screen");
-				Assert.Contains("Picture_002(Clone)", screen);
-				NoErrors(game);
+				Assert.Contains(Saved.Coins + "\"210\"", game.Screen());
+				Saved.Play(game);
+				Assert.Contains("Picture_002(Clone)", game.Screen());
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -115,16 +78,16 @@ namespace Game.Tests
 		{
 			// A player past level 1-1 when this version came: hints are not paid with coins, so the
 			// time-out offer comes once and the failure dialog after it.
-			using (var game = new GameRun(prefsFile: Prefs("{\"chk_hfc_enable\":1,\"hcnab\":0}")))
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"chk_hfc_enable\":1,\"hcnab\":0}")))
 			{
-				StartLevel(game);
+				Saved.StartLevel(game);
 				string timeOut = game.Do("wait 62", "screen");
 				Assert.Contains("TimeOutDialog(Clone)", timeOut);
 				Assert.Contains("digitTime \"00:00\"", timeOut);
 
 				string resumed = game.Do("call TimeOutDialog.OnAddTime", "wait 2", "screen");
 				Assert.DoesNotContain("TimeOutDialog(Clone)", resumed);
-				Assert.Equal(59, Clock(resumed));
+				Assert.Equal(59, Saved.Clock(resumed));
 				Assert.Contains("[Analytics] spent_coin,timeout_add_time,200", resumed);
 
 				string failure = game.Do("wait 62", "screen");
@@ -135,12 +98,11 @@ namespace Game.Tests
 				Assert.DoesNotContain("FailureDialog(Clone)", retry);
 				Assert.Contains("CaseInfoDialog(Clone)", retry);
 				Assert.Contains("foundCount \"(0/3)\"", retry);
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
-			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			using (var game = new GameRun(prefsFile: Prefs("{\"chk_hfc_enable\":1,\"hcnab\":0,\"wm_coins\":0,\"wm_hearts\":1,\"wm_cdt\":" + now + "}")))
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"chk_hfc_enable\":1,\"hcnab\":0,\"wm_coins\":0,\"wm_hearts\":1,\"wm_cdt\":" + Saved.Now + "}")))
 			{
-				StartLevel(game);
+				Saved.StartLevel(game);
 				string failure = game.Do("wait 62", "screen");
 				Assert.Contains("FailureDialog(Clone)", failure);
 				Assert.Contains("EnergyDialog(Clone)", failure);
@@ -148,29 +110,29 @@ namespace Game.Tests
 				string retry = game.Do("call FailureDialog.OnTryAgain", "wait 1", "screen");
 				Assert.Contains("EnergyDialog(Clone)", retry);
 				Assert.Contains("[scene Level]", retry);
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 		}
 
 		[Fact]
 		public void HintShowsTheMagnifierThroughTheVideoOrSaysNoAds()
 		{
-			using (var game = new GameRun(host: "{\"ad_fill\":true}"))
+			using (var game = new GameRun(host: Saved.Fill))
 			{
-				StartLevel(game);
+				Saved.StartLevel(game);
 				string hint = game.Do("call GameController.OnHintClick", "wait 1", "screen");
 				Assert.Contains("[Ad] shown 3", hint);
 				Assert.Contains("HintMagnifier(Clone)", hint);
 				Assert.Contains("FloatHint(Clone)", hint);
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 			using (var game = new GameRun())
 			{
-				StartLevel(game);
+				Saved.StartLevel(game);
 				string hint = game.Do("call GameController.OnHintClick", "wait 1", "screen");
 				Assert.Contains("[Toast] Ads is not available, try again later.", hint);
 				Assert.DoesNotContain("HintMagnifier(Clone)", hint);
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -179,21 +141,21 @@ namespace Game.Tests
 		{
 			using (var game = new GameRun())
 			{
-				StartLevel(game);
+				Saved.StartLevel(game);
 				string paused = game.Do("call GameController.OnPauseClick", "wait 1", "screen");
 				Assert.Contains("PauseDialog(Clone)", paused);
 				Assert.Contains("levelText \"LEVEL 1\"", paused);
-				int clock = Clock(paused);
-				Assert.Equal(clock, Clock(game.Do("wait 10", "screen")));
+				int clock = Saved.Clock(paused);
+				Assert.Equal(clock, Saved.Clock(game.Do("wait 10", "screen")));
 
 				string resumed = game.Do("click btnContinue", "wait 3", "screen");
 				Assert.DoesNotContain("PauseDialog(Clone)", resumed);
-				Assert.True(Clock(resumed) < clock);
+				Assert.True(Saved.Clock(resumed) < clock);
 
-				string home = game.Do("call GameController.OnPauseClick", "wait 1", "click btnHome", "wait 2", "screen");
+				string home = Saved.Pause(game, "btnHome", "wait 2", "screen");
 				Assert.Contains("[scene Home]", home);
-				Assert.Contains("energyGroupButton [button]\n    countText \"5\"", home);
-				NoErrors(game);
+				Assert.Contains(Saved.Hearts + "\"5\"", home);
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -205,15 +167,15 @@ namespace Game.Tests
 				Assert.Contains("QuitDialog(Clone)", game.Do("back", "wait 1", "screen"));
 				Assert.DoesNotContain("QuitDialog(Clone)", game.Do("back", "wait 1", "screen"));
 
-				StartLevel(game);
+				Saved.StartLevel(game);
 				Assert.Contains("PauseDialog(Clone)", game.Do("back", "wait 1", "screen"));
 				Assert.DoesNotContain("PauseDialog(Clone)", game.Do("back", "wait 1", "screen"));
 
-				game.Do("call GameController.OnPauseClick", "wait 1", "click btnHome", "wait 2", "back", "wait 1");
+				Saved.Pause(game, "btnHome", "wait 2", "back", "wait 1");
 				Assert.False(game.Ended);
 				game.Do("click btnQuit");
 				Assert.True(game.Ended);
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -222,10 +184,10 @@ namespace Game.Tests
 		{
 			using (var game = new GameRun())
 			{
-				StartLevel(game);
+				Saved.StartLevel(game);
 				string near = game.Do("tap " + Down + " -221 150", "screen");
 				Assert.Contains("foundCount \"(1/3)\"", near);
-				Assert.Equal(2, Count(near, "CorrectMark(Clone)"));
+				Assert.Equal(2, Saved.Count(near, "CorrectMark(Clone)"));
 
 				string far = game.Do("tap " + Up + " 100 -131", "screen");
 				Assert.Contains("foundCount \"(1/3)\"", far);
@@ -233,8 +195,8 @@ namespace Game.Tests
 
 				string again = game.Do("tap " + Up + " -300 150", "screen");
 				Assert.Contains("foundCount \"(1/3)\"", again);
-				Assert.Equal(1, Count(again, "WrongMark(Clone)"));
-				NoErrors(game);
+				Assert.Equal(1, Saved.Count(again, "WrongMark(Clone)"));
+				Saved.NoErrors(game);
 			}
 		}
 
@@ -243,28 +205,29 @@ namespace Game.Tests
 		{
 			using (var game = new GameRun())
 			{
-				StartLevel(game);
-				int start = Clock(game.Screen());
+				Saved.StartLevel(game);
+				int start = Saved.Clock(game.Screen());
 				string screen = game.Do("tap " + Up + " 0 0", "tap " + Up + " 0 10", "tap " + Down + " 0 20", "screen");
-				Assert.Equal(start - 15, Clock(screen));
+				Assert.Equal(start - 15, Saved.Clock(screen));
 				for (int i = 0; i < 11; i++)
 				{
 					game.Do("tap " + Up + " 0 " + (30 + i * 10));
 				}
 				Assert.Contains("TimeOutDialog(Clone)", game.Do("wait 1", "screen"));
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 		}
 
 		[Fact]
 		public void WinningAChaptersLastLevelMovesToTheNextChapter()
 		{
-			string prefs = Prefs("{\"current_lvl\":3,\"current_chapter\":1,\"passed_lvl\":2,\"passed_chapter\":0}");
+			string prefs = Saved.Prefs("{\"current_lvl\":3,\"current_chapter\":1,\"passed_lvl\":2,\"passed_chapter\":0}");
 			using (var game = new GameRun(prefsFile: prefs))
 			{
-				game.Do("call HomeController.OnPlayButtonClicked", "wait 2");
-				game.Do("tap upContainer/Picture_003(Clone) -300 150", "tap upContainer/Picture_003(Clone) 100 -50", "tap upContainer/Picture_003(Clone) 350 200", "wait 1");
-				NoErrors(game);
+				Saved.Play(game);
+				Saved.Solve(game, 3);
+				game.Do("wait 1");
+				Saved.NoErrors(game);
 			}
 			string saved = File.ReadAllText(prefs);
 			Assert.Contains("\"current_chapter\": 2,", saved);
@@ -275,59 +238,59 @@ namespace Game.Tests
 				string screen = game.Do("call HomeController.OnPlayButtonClicked", "wait 0.5", "screen");
 				Assert.Contains("title \"Murder at the Manor\"\n  subTitle \"Level 1\"", screen);
 				Assert.Contains("Picture_004(Clone)", game.Do("wait 2", "screen"));
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 		}
 
 		[Fact]
 		public void QuittingALevelCostsAHeartOnlyAfterThirtySeconds()
 		{
-			const string Hearts = "energyGroupButton [button]\n    countText ";
 			using (var game = new GameRun())
 			{
-				StartLevel(game);
-				string early = game.Do("wait 25", "call GameController.OnPauseClick", "wait 1", "click btnLevelList", "wait 2", "screen");
+				Saved.StartLevel(game);
+				game.Do("wait 25");
+				string early = Saved.Pause(game, "btnLevelList", "wait 2", "screen");
 				Assert.Contains("[scene LevelList]", early);
-				Assert.Contains(Hearts + "\"5\"", game.Do("call LevelList.OnBackClick", "wait 2", "screen"));
+				Assert.Contains(Saved.Hearts + "\"5\"", game.Do("call LevelList.OnBackClick", "wait 2", "screen"));
 
-				StartLevel(game);
-				string late = game.Do("wait 31", "call GameController.OnPauseClick", "wait 1", "click btnLevelList", "wait 1", "screen");
+				Saved.StartLevel(game);
+				game.Do("wait 31");
+				string late = Saved.Pause(game, "btnLevelList", "wait 1", "screen");
 				Assert.Contains("QuitGameDialog(Clone)", late);
 				string stayed = game.Do("call QuitGameDialog.OnCancleClicked", "wait 1", "screen");
 				Assert.Contains("[scene Level]", stayed);
-				Assert.True(Clock(game.Do("wait 2", "screen")) < Clock(stayed));
+				Assert.True(Saved.Clock(game.Do("wait 2", "screen")) < Saved.Clock(stayed));
 
-				string home = game.Do("call GameController.OnPauseClick", "wait 1", "click btnHome", "wait 1",
-					"call QuitGameDialog.OnQuitGameClick", "wait 2", "screen");
+				string home = Saved.Pause(game, "btnHome", "wait 1", "call QuitGameDialog.OnQuitGameClick", "wait 2", "screen");
 				Assert.Contains("[scene Home]", home);
-				Assert.Contains(Hearts + "\"4\"", home);
-				NoErrors(game);
+				Assert.Contains(Saved.Hearts + "\"4\"", home);
+				Saved.NoErrors(game);
 			}
 		}
 
 		[Fact]
 		public void HintTakesTheFreeOrInterstitialPathAndPointsAtAnUnfoundDifference()
 		{
-			string prefs = Prefs("{\"free_hint_count\":1}");
-			using (var game = new GameRun(host: "{\"ad_fill\":true}", prefsFile: prefs))
+			string prefs = Saved.Prefs("{\"free_hint_count\":1}");
+			using (var game = new GameRun(host: Saved.Fill, prefsFile: prefs))
 			{
-				StartLevel(game);
+				Saved.StartLevel(game);
 				game.Do("tap " + Up + " -300 150", "wait 1");
 				string hint = game.Do("call GameController.OnHintClick", "wait 1", "screen");
 				Assert.Contains("hint_click,L001_001,2_1", hint);
 				Assert.DoesNotContain("[Ad] shown", hint);
 				Assert.Contains("HintMagnifier(Clone)", hint);
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 			Assert.Contains("\"free_hint_count\": 0", File.ReadAllText(prefs));
 			using (var game = new GameRun(host: "{\"ad_fill\":true,\"config\":\"{\\\"free_hint_mode\\\":3}\"}"))
 			{
-				StartLevel(game);
+				Saved.StartLevel(game);
 				string ad = game.Do("call GameController.OnHintClick", "screen");
 				Assert.Contains("[Ad] shown 16", ad);
 				Assert.DoesNotContain("HintMagnifier(Clone)", ad);
 				Assert.Contains("HintMagnifier(Clone)", game.Do("wait 1.5", "screen"));
-				NoErrors(game);
+				Saved.NoErrors(game);
 			}
 		}
 	}

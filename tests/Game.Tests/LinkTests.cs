@@ -20,7 +20,7 @@ namespace Game.Tests
 				Assert.Contains("GiftCodeMonitor: reward [coins, 50,60]\n", game.Errors);
 				Assert.Contains("GiftCodeMonitor: home\n", game.Errors);
 				Assert.DoesNotContain("nohost", game.Errors);
-				Assert.DoesNotContain("Exception", game.Errors);
+				Saved.NoErrors(game);
 			}
 		}
 

@@ -14,9 +14,9 @@ namespace Game.Tests
 		/// </summary>
 		private static string WinLevelTwo(GameRun game, int picture)
 		{
-			string up = string.Format("upContainer/Picture_{0:000}(Clone)", picture);
-			return game.Do("call HomeController.OnPlayButtonClicked", "wait 3", "tap " + up + " -300 150", "wait 1",
-				"tap " + up + " 100 -50", "wait 1", "tap " + up + " 350 200", "wait 8", "screen");
+			game.Do("call HomeController.OnPlayButtonClicked", "wait 3");
+			Saved.Solve(game, picture);
+			return game.Do("wait 8", "screen");
 		}
 
 		[Fact]
@@ -62,19 +62,20 @@ namespace Game.Tests
 				string more = game.Do("wait 62", "call TimeOutDialog.OnWatchAdClicked", "wait 2", "screen");
 				Assert.Contains("[Ad] shown 10", more);
 				Assert.DoesNotContain("TimeOutDialog(Clone)", more);
-				Assert.Equal(59, Saved.Seconds(more, "digitTime"));
+				Assert.Equal(59, Saved.Clock(more));
 				Saved.NoErrors(game);
 			}
 			// Hints are free and coins too few for the time-out offer: the failure dialog offers it.
 			using (var game = new GameRun(host: Saved.Fill, prefsFile: Saved.Prefs("{\"current_lvl\":2,\"wm_coins\":100}")))
 			{
-				string failed = game.Do("call HomeController.OnPlayButtonClicked", "wait 2", "wait 62", "screen");
+				Saved.Play(game);
+				string failed = game.Do("wait 62", "screen");
 				Assert.Contains("FailureDialog(Clone)", failed);
 				Assert.Contains("energyCount \"4\"", failed);
 				string more = game.Do("call FailureDialog.OnExtraTimeBtnClick", "wait 2", "screen");
 				Assert.Contains("[Record] hearts 5", more);
 				Assert.DoesNotContain("FailureDialog(Clone)", more);
-				Assert.Equal(59, Saved.Seconds(more, "digitTime"));
+				Assert.Equal(59, Saved.Clock(more));
 
 				string offer = game.Do("call GameController.OnFreeHintClick", "wait 1", "screen");
 				Assert.Contains("GetCoinsDialog(Clone)", offer);

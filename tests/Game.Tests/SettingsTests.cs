@@ -7,6 +7,9 @@ namespace Game.Tests
 	/// </summary>
 	public class SettingsTests
 	{
+		private const string On = "Sound [button]\n      On \"SOUND ON\"\n    Music [button]\n      On \"MUSIC ON\"";
+		private const string Off = "Sound [button]\n      Off \"SOUND OFF\"\n    Music [button]\n      Off \"MUSIC OFF\"";
+
 		[Fact]
 		public void SoundAndMusicTogglesPersistAcrossARestart()
 		{
@@ -15,9 +18,9 @@ namespace Game.Tests
 			{
 				prefs = game.PrefsFile;
 				string on = game.Do("call HomeController.OnSettingsClicked", "wait 1", "screen");
-				Assert.Contains("Sound [button]\n      On \"SOUND ON\"\n    Music [button]\n      On \"MUSIC ON\"", on);
+				Assert.Contains(On, on);
 				string off = game.Do("click Sound", "click Music", "screen");
-				Assert.Contains("Sound [button]\n      Off \"SOUND OFF\"\n    Music [button]\n      Off \"MUSIC OFF\"", off);
+				Assert.Contains(Off, off);
 				Assert.Contains("homeBGM\n", off);
 				game.Do("quit");
 			}
@@ -25,10 +28,10 @@ namespace Game.Tests
 			{
 				string screen = game.Do("call HomeController.OnSettingsClicked", "wait 1", "screen");
 				Assert.Contains("homeBGM\n", screen);
-				Assert.Contains("Sound [button]\n      Off \"SOUND OFF\"\n    Music [button]\n      Off \"MUSIC OFF\"", screen);
+				Assert.Contains(Off, screen);
 				string back = game.Do("click Music", "click Sound", "screen");
 				Assert.Contains("homeBGM [playing]", back);
-				Assert.Contains("Sound [button]\n      On \"SOUND ON\"\n    Music [button]\n      On \"MUSIC ON\"", back);
+				Assert.Contains(On, back);
 				game.Do("quit");
 			}
 			using (var game = new GameRun(prefsFile: prefs))
@@ -73,9 +76,7 @@ namespace Game.Tests
 			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"current_lvl\":2}")))
 			{
 				game.Do("call HomeController.OnPlayButtonClicked", "wait 3");
-				const string Prefer = "call GameController.OnPauseClick|wait 1|click btnFeedback|wait 2";
-				game.Do(Prefer.Split('|'));
-				Assert.Contains("PreferDialog(Clone)", game.Screen());
+				Assert.Contains("PreferDialog(Clone)", Saved.Pause(game, "btnFeedback", "wait 2", "screen"));
 				string disliked = game.Do("call PreferDialog.OnDislikeClick", "wait 2", "screen");
 				Assert.Contains("[Analytics] prefer,dislike,2", disliked);
 				Assert.Contains("Feedback [input \"\"]", disliked);
@@ -85,12 +86,11 @@ namespace Game.Tests
 				Assert.Contains("Text \"Thank you for your feedback!\"", empty);
 				Assert.DoesNotContain("FeedbackDialog(Clone)", empty);
 
-				game.Do(Prefer.Split('|'));
-				game.Do("call PreferDialog.OnDislikeClick", "wait 2");
+				Saved.Pause(game, "btnFeedback", "wait 2", "call PreferDialog.OnDislikeClick", "wait 2");
 				string sent = game.Do("type Feedback Too hard to spot", "type Name Ann", "call FeedbackDialog.OnSubmitClicked", "wait 1", "screen");
 				Assert.Contains("[Analytics] feedback,2,Ann: Too hard to spot", sent);
 
-				game.Do(Prefer.Split('|'));
+				Saved.Pause(game, "btnFeedback", "wait 2");
 				string liked = game.Do("call PreferDialog.OnLikeClick", "wait 1", "screen");
 				Assert.Contains("[Analytics] prefer,like,2", liked);
 				Assert.DoesNotContain("PreferDialog(Clone)", liked);

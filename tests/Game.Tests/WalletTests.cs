@@ -1,46 +1,8 @@
-using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>
-	/// A saved game and the screen texts the wallet tests read.
-	/// </summary>
-	internal static class Saved
-	{
-		public const string Hearts = "energyGroupButton [button]\n    countText ";
-		public const string Coins = "coinGroupButton [button]\n    countText ";
-		public const string Fill = "{\"ad_fill\":true}";
-
-		public static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-
-		public static string Prefs(string json)
-		{
-			string path = Path.GetTempFileName();
-			File.WriteAllText(path, json);
-			return path;
-		}
-
-		public static int Seconds(string screen, string label)
-		{
-			Match m = Regex.Match(screen, label + " \"(?:NEXT IN )?(\\d\\d):(\\d\\d)\"");
-			Assert.True(m.Success, label + " not on screen");
-			return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
-		}
-
-		public static void StartLevel(GameRun game)
-		{
-			game.Do("call HomeController.OnPlayButtonClicked", "wait 2", "call CaseInfoDialog.OnContinueClick", "wait 1");
-		}
-
-		public static void NoErrors(GameRun game)
-		{
-			Assert.DoesNotContain("Exception", game.Errors);
-		}
-	}
-
 	/// <summary>
 	/// Hearts: a lost level takes one, they refill one per ten minutes of server time, the energy
 	/// dialog refills them for coins or gives one for a video, and infinite hearts never go down.
@@ -143,8 +105,8 @@ namespace Game.Tests
 					string lost = game.Do("wait 62", "call TimeOutDialog.OnCloseClick", "wait 2", "screen");
 					Assert.Contains("LoseEnergyDialog(Clone)", lost);
 					Assert.Contains("Infinite", lost);
-					string retried = game.Do("call LoseEnergyDialog.OnRetryClick", "wait 2", "call CaseInfoDialog.OnContinueClick", "wait 31",
-						"call GameController.OnPauseClick", "wait 1", "click btnHome", "wait 2", "screen");
+					string retried = game.Do("call LoseEnergyDialog.OnRetryClick", "wait 2", "call CaseInfoDialog.OnContinueClick", "wait 31")
+						+ Saved.Pause(game, "btnHome", "wait 2", "screen");
 					Assert.DoesNotContain("QuitGameDialog(Clone)", retried);
 					Assert.Contains("[scene Home]", retried);
 					Assert.DoesNotContain("[Record] hearts", retried);
