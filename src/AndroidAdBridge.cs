@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -227,13 +229,13 @@ public class AndroidAdBridge : MonoBehaviour
     private AndroidJavaClass adSdk;
 
     // An ad is loaded from the SDK's loaded answer until it is shown or a later load fails.
-    private System.Collections.Generic.HashSet<int> loadedViewIds = new System.Collections.Generic.HashSet<int>();
+    private HashSet<int> loadedViewIds = new HashSet<int>();
 
-    private System.Collections.Generic.Dictionary<int, System.Action> loadedCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
-    private System.Collections.Generic.Dictionary<int, System.Action> rewardedCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
-    private System.Collections.Generic.Dictionary<int, System.Action> clickedCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
-    private System.Collections.Generic.Dictionary<int, System.Action> failureCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
-    private System.Collections.Generic.Dictionary<int, System.Action> closedCallbacks = new System.Collections.Generic.Dictionary<int, System.Action>();
+    private Dictionary<int, Action> loadedCallbacks = new Dictionary<int, Action>();
+    private Dictionary<int, Action> rewardedCallbacks = new Dictionary<int, Action>();
+    private Dictionary<int, Action> clickedCallbacks = new Dictionary<int, Action>();
+    private Dictionary<int, Action> failureCallbacks = new Dictionary<int, Action>();
+    private Dictionary<int, Action> closedCallbacks = new Dictionary<int, Action>();
 
     void Awake()
     {
@@ -296,27 +298,27 @@ public class AndroidAdBridge : MonoBehaviour
         return VideoController.ads.Exists(ad => ad.ViewId == viewId);
     }
 
-    public void RegisterAdLoaded(int viewId, System.Action cb)
+    public void RegisterAdLoaded(int viewId, Action cb)
     {
         Register(loadedCallbacks, viewId, cb);
     }
 
-    public void RegisterAdRewarded(int viewId, System.Action cb)
+    public void RegisterAdRewarded(int viewId, Action cb)
     {
         Register(rewardedCallbacks, viewId, cb);
     }
 
-    public void RegisterAdClicked(int viewId, System.Action cb)
+    public void RegisterAdClicked(int viewId, Action cb)
     {
         Register(clickedCallbacks, viewId, cb);
     }
 
-    public void RegisterAdFailure(int viewId, System.Action cb)
+    public void RegisterAdFailure(int viewId, Action cb)
     {
         Register(failureCallbacks, viewId, cb);
     }
 
-    public void RegisterAdClosed(int viewId, System.Action cb)
+    public void RegisterAdClosed(int viewId, Action cb)
     {
         Register(closedCallbacks, viewId, cb);
     }
@@ -353,16 +355,16 @@ public class AndroidAdBridge : MonoBehaviour
         CallRegistered(closedCallbacks, viewId);
     }
 
-    private static void Register(System.Collections.Generic.Dictionary<int, System.Action> callbacks, int viewId, System.Action cb)
+    private static void Register(Dictionary<int, Action> callbacks, int viewId, Action cb)
     {
-        System.Action registered;
+        Action registered;
         callbacks.TryGetValue(viewId, out registered);
         callbacks[viewId] = registered + cb;
     }
 
-    private static void CallRegistered(System.Collections.Generic.Dictionary<int, System.Action> callbacks, string viewId)
+    private static void CallRegistered(Dictionary<int, Action> callbacks, string viewId)
     {
-        System.Action registered;
+        Action registered;
         if (callbacks.TryGetValue(int.Parse(viewId), out registered))
         {
             registered();

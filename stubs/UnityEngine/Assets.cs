@@ -318,7 +318,6 @@ namespace UnityEngine
 
 	public enum TextAnchor
 	{
-		UpperLeft,
 		UpperCenter
 	}
 }

@@ -117,7 +117,7 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public static Color white => new Color(1, 1, 1, 1);
+		internal static Color white => new Color(1, 1, 1, 1);
 	}
 
 	[Serializable]
@@ -170,13 +170,10 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public static float Abs(float f) => Math.Abs(f);
-		public static int Abs(int f) => Math.Abs(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Min(float a, float b) => Math.Min(a, b);
-		public static int Min(int a, int b) => Math.Min(a, b);
 		public static float Max(float a, float b) => Math.Max(a, b);
-		public static int Max(int a, int b) => Math.Max(a, b);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 	}
 

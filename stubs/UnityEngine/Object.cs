@@ -83,10 +83,6 @@ namespace UnityEngine
 		[NonSerialized]
 		internal readonly RectTransform rectTransform;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, false)
 		{
 			EngineLoop.roots.Add(this);
