@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 
-		private static Object Load(string path, Type type)
+		internal static Object Load(string path, Type type)
 		{
 			List<string> files = Find("Resources/" + path);
 			string view = files.FirstOrDefault(f => f.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase));
