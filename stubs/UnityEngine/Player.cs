@@ -79,6 +79,12 @@ namespace UnityEngine
 				case "tap":
 					Tap(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
 					break;
+				case "open":
+					Android.Host.Send("AppStartBridge", "HandleOpenURL", parts[1]);
+					break;
+				case "referrer":
+					Android.Host.Send("AppStartBridge", "OnReferKeywordReceived", parts[1]);
+					break;
 				case "type":
 					TypeText(parts[1], string.Join(" ", parts.Skip(2)));
 					break;
@@ -96,7 +102,7 @@ namespace UnityEngine
 					quitRequested = true;
 					break;
 				default:
-					Console.WriteLine("unknown command: " + parts[0] + " (screen, click, call, tap, type, back, wait, quit)");
+					Console.WriteLine("unknown command: " + parts[0] + " (screen, click, call, tap, touch, open, referrer, type, back, wait, quit)");
 					break;
 			}
 		}
@@ -185,22 +191,34 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// A public method, as Unity's editor wires to a button, on the last active, enabled
+		/// component of the type, or on the N-th in screen order for TYPE#N.
+		/// </summary>
 		private static void Call(string target, string argument)
 		{
 			int dot = target.LastIndexOf('.');
-			string typeName = target.Substring(0, dot);
+			string[] typeAndIndex = target.Substring(0, dot).Split('#');
+			string typeName = typeAndIndex[0];
 			string methodName = target.Substring(dot + 1);
-			MonoBehaviour component = EngineLoop.LiveObjects(true).SelectMany(go => go.components.OfType<MonoBehaviour>())
-				.LastOrDefault(c => c.enabled && IsA(c.GetType(), typeName));
-			if (component == null)
+			MonoBehaviour[] components = EngineLoop.LiveObjects(true).SelectMany(go => go.components.OfType<MonoBehaviour>())
+				.Where(c => c.enabled && IsA(c.GetType(), typeName)).ToArray();
+			int index = typeAndIndex.Length > 1 ? int.Parse(typeAndIndex[1], CultureInfo.InvariantCulture) - 1 : components.Length - 1;
+			if (index < 0 || index >= components.Length)
 			{
-				Console.WriteLine("no active " + typeName);
+				Console.WriteLine("no active " + target.Substring(0, dot));
 				return;
 			}
+			MonoBehaviour component = components[index];
 			MethodInfo method = EngineLoop.FindMethod(component.GetType(), methodName, argument == null ? 0 : 1);
 			if (method == null)
 			{
 				Console.WriteLine("no method " + target);
+				return;
+			}
+			if (!method.IsPublic)
+			{
+				Console.WriteLine(target + " is not public");
 				return;
 			}
 			object[] args = argument == null ? null : new[] { Parse(argument, method.GetParameters()[0].ParameterType) };

@@ -183,7 +183,7 @@ namespace Game.Tests
 			// Heard on Home before the chapters load: its chapter leads.
 			using (var game = new GameRun())
 			{
-				string level = game.Do("call AppStartBridge.OnReferKeywordReceived ghost", "call HomeController.OnPlayButtonClicked", "wait 1", "screen");
+				string level = game.Do("referrer ghost", "call HomeController.OnPlayButtonClicked", "wait 1", "screen");
 				Assert.Contains("title \"The Harbour Ghost\"\n  subTitle \"Level 1\"", level);
 			}
 			// Heard in chapter 1's first level: chapters 1 and 2 swap, on this start and the next.
@@ -191,7 +191,7 @@ namespace Game.Tests
 			using (var game = new GameRun(prefsFile: prefs))
 			{
 				Saved.Play(game);
-				game.Do("call AppStartBridge.OnReferKeywordReceived ghost");
+				game.Do("referrer ghost");
 				Assert.Equal("The Stolen Necklace|The Harbour Ghost|Murder at the Manor", ChapterTitles(game));
 				Saved.NoErrors(game);
 				game.Do("quit");
@@ -205,7 +205,7 @@ namespace Game.Tests
 			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"current_chapter\":2,\"passed_chapter\":1}")))
 			{
 				Saved.Play(game);
-				game.Do("call AppStartBridge.OnReferKeywordReceived ghost");
+				game.Do("referrer ghost");
 				Assert.Equal("The Stolen Necklace|Murder at the Manor", ChapterTitles(game));
 			}
 		}

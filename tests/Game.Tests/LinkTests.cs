@@ -16,7 +16,7 @@ namespace Game.Tests
 			using (var game = new GameRun(host: "{\"launch_url\":\"app://gift?code=ABC&ch=mail\"}"))
 			{
 				Assert.Contains("GiftCodeMonitor: gift [code, ABC], [ch, mail]", game.Errors);
-				game.Do("wait 1", "call AppStartBridge.HandleOpenURL app://reward?coins=50;coins=60", "call AppStartBridge.HandleOpenURL app:nohost?code=1", "call AppStartBridge.HandleOpenURL app://home");
+				game.Do("wait 1", "open app://reward?coins=50;coins=60", "open app:nohost?code=1", "open app://home");
 				Assert.Contains("GiftCodeMonitor: reward [coins, 50,60]\n", game.Errors);
 				Assert.Contains("GiftCodeMonitor: home\n", game.Errors);
 				Assert.DoesNotContain("nohost", game.Errors);
