@@ -7,7 +7,6 @@ namespace Android
 	public static class UnityPlayerActivity
 	{
 		static bool superBundleGuideShow;
-		static bool notificationOn;
 		static bool welcomRewardShown;
 
 		public static void sendFeedback()
@@ -91,11 +90,6 @@ namespace Android
 			Console.WriteLine("[Record] clues left " + count);
 		}
 
-		public static int getCurLevelFailureTimes()
-		{
-			return 0;
-		}
-
 		public static void resetCurLevelRetryTimes()
 		{
 			Console.WriteLine("[Record] level retries reset");
@@ -112,14 +106,9 @@ namespace Android
 			return superBundleGuideShow;
 		}
 
-		public static bool isNextDay()
-		{
-			return false;
-		}
-
 		public static bool isSecondDay()
 		{
-			return false;
+			return Host.Bool("second_day");
 		}
 
 		public static void recordMaxPassedLevel(int level)
@@ -130,17 +119,6 @@ namespace Android
 		public static void recordMaxLevelCount(int count)
 		{
 			Console.WriteLine("[Record] level count " + count);
-		}
-
-		public static bool isNotificationOn()
-		{
-			return notificationOn;
-		}
-
-		public static void setIsNotificationOn(int on)
-		{
-			notificationOn = on == 1;
-			Console.WriteLine("[Record] notifications " + (notificationOn ? "on" : "off"));
 		}
 
 		public static bool getRemoveAdsUnlocked()
@@ -164,11 +142,6 @@ namespace Android
 			Console.WriteLine("[Record] welcome reward shown");
 		}
 
-		public static int getLoginRewardStars()
-		{
-			return 0;
-		}
-
 		public static void purchaseCoins(string sku, string verify)
 		{
 			Unpaid(sku);
@@ -177,16 +150,6 @@ namespace Android
 		public static void purchaseItem(string sku, string verify)
 		{
 			Unpaid(sku);
-		}
-
-		public static void payRemoveAds(string arg)
-		{
-			Unpaid("remove_ads");
-		}
-
-		public static void paySuperiorBundle(string arg)
-		{
-			Unpaid("superior_bundle");
 		}
 
 		public static void showToast(string text)

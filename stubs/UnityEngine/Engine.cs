@@ -58,6 +58,7 @@ namespace UnityEngine
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.realtimeSinceStartup += FrameTime;
 			scaledTime += Time.deltaTime;
+			Input.ReadFingers();
 
 			Action[] queued = nextFrame.ToArray();
 			nextFrame.Clear();
@@ -428,16 +429,33 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// The player feeds the Escape key; no finger ever touches this screen, taps come as pointer
-	/// clicks.
+	/// The player feeds the Escape key and the fingers held on the screen.
 	/// </summary>
 	public static class Input
 	{
-		public static int touchCount => 0;
+		internal static Vector2[] fingers = new Vector2[0];
+		private static Touch[] touches = new Touch[0];
 
-		public static Touch GetTouch(int index) => throw new ArgumentOutOfRangeException(nameof(index));
+		public static int touchCount => touches.Length;
+
+		public static Touch GetTouch(int index) => touches[index];
 
 		public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && EngineLoop.escapeDown;
+
+		/// <summary>
+		/// At the start of a frame: each finger where the player holds it, with its move since the
+		/// last frame (none for a finger that has just come down).
+		/// </summary>
+		internal static void ReadFingers()
+		{
+			var next = new Touch[fingers.Length];
+			for (int i = 0; i < next.Length; i++)
+			{
+				next[i].position = fingers[i];
+				next[i].deltaPosition = i < touches.Length ? fingers[i] - touches[i].position : Vector2.zero;
+			}
+			touches = next;
+		}
 	}
 
 	/// <summary>

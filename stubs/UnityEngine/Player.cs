@@ -79,6 +79,9 @@ namespace UnityEngine
 				case "tap":
 					Tap(parts[1], float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
 					break;
+				case "touch":
+					HoldFingers(parts);
+					break;
 				case "open":
 					Android.Host.Send("AppStartBridge", "HandleOpenURL", parts[1]);
 					break;
@@ -142,6 +145,16 @@ namespace UnityEngine
 						text.Append(" [playing]");
 						break;
 				}
+			}
+			var rect = (RectTransform)go.transform;
+			if (rect.localScale.x != 1f)
+			{
+				text.Append(string.Format(CultureInfo.InvariantCulture, " [scale {0:0.##}", rect.localScale.x));
+				if (rect.anchoredPosition != Vector2.zero)
+				{
+					text.Append(string.Format(CultureInfo.InvariantCulture, " at ({0:0.#}, {1:0.#})", rect.anchoredPosition.x + 0f, rect.anchoredPosition.y + 0f));
+				}
+				text.Append(']');
 			}
 			text.AppendLine();
 			foreach (Transform child in go.transform.children)
@@ -251,9 +264,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A click at a local point of the object, given to the nearest pointer-click handler at or
-		/// above it, with the screen position worked out by the transforms (world origin at the
-		/// screen centre).
+		/// A click at a local point of the object (from the centre of its rect). Like Unity's GraphicRaycaster, the
+		/// topmost graphic under that point, the last in screen order, takes it and gives it to
+		/// the nearest pointer-click handler at or above it.
 		/// </summary>
 		private static void Tap(string name, float x, float y)
 		{
@@ -263,20 +276,68 @@ namespace UnityEngine
 				Console.WriteLine("no object " + name);
 				return;
 			}
+			Vector2 screenPoint = ScreenPoint(go, x, y);
+			var world = new Vector3(screenPoint.x - Screen.width / 2f, screenPoint.y - Screen.height / 2f, 0);
+			GameObject hit = EngineLoop.LiveObjects(true).LastOrDefault(o => o.components.Any(c => c is Graphic g && g.enabled) && Covers(o.transform, world));
 			IPointerClickHandler handler = null;
-			for (Transform t = go.transform; t != null && handler == null; t = t.parent)
+			for (Transform t = hit?.transform; t != null && handler == null; t = t.parent)
 			{
 				handler = t.gameObject.GetComponent<IPointerClickHandler>();
 			}
 			if (handler == null)
 			{
-				Console.WriteLine(name + " takes no taps");
+				Transform top = hit?.transform;
+				while (top?.parent != null)
+				{
+					top = top.parent;
+				}
+				Console.WriteLine((hit == null ? "nothing" : top.name + "/" + hit.name) + " took the tap");
 				return;
 			}
-			Vector3 world = go.transform.position + Transform.Scale(go.transform.lossyScale, new Vector3(x, y, 0));
-			var screenPoint = new Vector2(world.x + Screen.width / 2f, world.y + Screen.height / 2f);
 			var data = new PointerEventData { position = screenPoint, pressPosition = screenPoint };
 			EngineLoop.Guard(() => handler.OnPointerClick(data));
+		}
+
+		/// <summary>
+		/// Fingers held from this frame on at local points (from the centre of its rect) of the
+		/// named object; `touch` alone lifts them.
+		/// </summary>
+		private static void HoldFingers(string[] parts)
+		{
+			GameObject go = parts.Length > 1 ? EngineLoop.LiveObjects(true).LastOrDefault(o => o.Matches(parts[1])) : null;
+			if (parts.Length > 1 && go == null)
+			{
+				Console.WriteLine("no object " + parts[1]);
+				return;
+			}
+			var fingers = new System.Collections.Generic.List<Vector2>();
+			for (int i = 2; i + 1 < parts.Length; i += 2)
+			{
+				fingers.Add(ScreenPoint(go, float.Parse(parts[i], CultureInfo.InvariantCulture), float.Parse(parts[i + 1], CultureInfo.InvariantCulture)));
+			}
+			Input.fingers = fingers.ToArray();
+		}
+
+		/// <summary>
+		/// The screen point (origin bottom left) of a local point measured from the centre of the
+		/// object's rect, through its transforms (world origin at the screen centre).
+		/// </summary>
+		private static Vector2 ScreenPoint(GameObject go, float x, float y)
+		{
+			var rect = (RectTransform)go.transform;
+			var fromPivot = new Vector3(x + (0.5f - rect.pivot.x) * rect.sizeDelta.x, y + (0.5f - rect.pivot.y) * rect.sizeDelta.y, 0);
+			Vector3 world = rect.position + Transform.Scale(rect.lossyScale, fromPivot);
+			return new Vector2(world.x + Screen.width / 2f, world.y + Screen.height / 2f);
+		}
+
+		private static bool Covers(Transform transform, Vector3 world)
+		{
+			var rect = (RectTransform)transform;
+			Vector3 scale = rect.lossyScale;
+			Rect area = rect.rect;
+			float x = (world.x - rect.position.x) / scale.x;
+			float y = (world.y - rect.position.y) / scale.y;
+			return x >= area.x && x <= area.x + area.width && y >= area.y && y <= area.y + area.height;
 		}
 	}
 

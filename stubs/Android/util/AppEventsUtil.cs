@@ -10,10 +10,5 @@ namespace Android.util
 		{
 			Console.WriteLine("[AppEvents] " + name);
 		}
-
-		public static void logEvent(string name, string sum, string value)
-		{
-			Console.WriteLine("[AppEvents] " + name + "," + sum + "," + value);
-		}
 	}
 }
