@@ -66,6 +66,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OneOfSeveralPassedLevelsCanBePickedAndReplayed()
+		{
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"current_lvl\":3,\"current_chapter\":1,\"passed_lvl\":2,\"passed_chapter\":0}")))
+			{
+				Saved.Play(game);
+				Assert.Contains("count \"02\"", LevelList(game));
+				string level = game.Do("call LevelItem#1.GoToThisLevel", "wait 1", "screen");
+				Assert.Contains("title \"The Stolen Necklace\"\n  subTitle \"Level 1\"", level);
+				Saved.NoErrors(game);
+			}
+		}
+
+		[Fact]
 		public void ChapterStartPausesForTheCaseFileAndChapterEndShowsItWithCollectedClues()
 		{
 			using (var game = new GameRun())

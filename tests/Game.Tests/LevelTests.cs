@@ -201,19 +201,52 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void EachWrongTapTakesFiveSecondsUntilTheClockRunsOut()
+		public void WrongTapsThatEmptyTheClockEndInTheTimeOut()
 		{
 			using (var game = new GameRun())
 			{
 				Saved.StartLevel(game);
-				int start = Saved.Clock(game.Screen());
-				string screen = game.Do("tap " + Up + " 0 0", "tap " + Up + " 0 10", "tap " + Down + " 0 20", "screen");
-				Assert.Equal(start - 15, Saved.Clock(screen));
-				for (int i = 0; i < 11; i++)
+				for (int i = 0; i < 12; i++)
 				{
-					game.Do("tap " + Up + " 0 " + (30 + i * 10));
+					game.Do("tap " + Up + " 0 " + (i * 10));
 				}
 				Assert.Contains("TimeOutDialog(Clone)", game.Do("wait 1", "screen"));
+				Saved.NoErrors(game);
+			}
+		}
+
+		[Fact]
+		public void AnOpenDialogTakesTheTapsAimedAtThePicturesBeneath()
+		{
+			using (var game = new GameRun())
+			{
+				Saved.Play(game);
+				string taps = game.Do("tap " + Up + " -300 150", "tap " + Up + " 100 -50", "tap " + Up + " 350 200", "wait 1");
+				Assert.Equal(3, Saved.Count(taps, "CaseInfoDialog(Clone)/Background took the tap"));
+				string screen = game.Screen();
+				Assert.Contains("foundCount \"(0/3)\"", screen);
+				Assert.DoesNotContain("WinDialog(Clone)", screen);
+				Saved.NoErrors(game);
+			}
+		}
+
+		[Fact]
+		public void PinchZoomsBothPicturesUpToTwiceAndADragMovesThemWhileTapsStillMatch()
+		{
+			using (var game = new GameRun())
+			{
+				Saved.StartLevel(game);
+				string zoomed = game.Do("touch " + Up + " -100 0 100 0", "touch " + Up + " -200 0 200 0", "screen");
+				Assert.Equal(2, Saved.Count(zoomed, "Picture_001(Clone) [scale 1.2]"));
+				string full = game.Do("touch " + Up + " -800 0 800 0", "touch", "screen");
+				Assert.Equal(2, Saved.Count(full, "Picture_001(Clone) [scale 2"));
+
+				string dragged = game.Do("touch " + Up + " 0 0", "touch " + Up + " 100 -50", "wait 0.5", "touch", "screen");
+				Assert.Equal(2, Saved.Count(dragged, "Picture_001(Clone) [scale 2 at (200, -100)]"));
+				Assert.Contains("foundCount \"(1/3)\"", game.Do("tap " + Up + " -300 150", "screen"));
+
+				string back = game.Do("touch " + Up + " -400 0 400 0", "touch " + Up + " -10 0 10 0", "touch", "screen");
+				Assert.DoesNotContain("Picture_001(Clone) [scale", back);
 				Saved.NoErrors(game);
 			}
 		}

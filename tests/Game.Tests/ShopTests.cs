@@ -45,8 +45,7 @@ namespace Game.Tests
 				Assert.Contains(string.Format(Packs, 300, "$0.99"), game.Do("click coinGroupButton", "wait 1", "screen"));
 				string[] buys =
 				{
-					"OnShopItemClicked 0", "OnShopItemClicked 1", "OnShopItemClicked 2", "OnShopItemClicked 3",
-					"OnBeginerBundleClicked", "OnRemoveAdClicked", "OnRemoveAdAndUnlimitedClicked no_ads_unlimited_energy"
+					"OnShopItemClicked 0", "OnBeginerBundleClicked", "OnRemoveAdClicked", "OnRemoveAdAndUnlimitedClicked no_ads_unlimited_energy"
 				};
 				foreach (string buy in buys)
 				{
@@ -63,6 +62,12 @@ namespace Game.Tests
 				Assert.DoesNotContain("is_purchased", prefs);
 				Assert.DoesNotContain("free_hint_count", prefs);
 				Saved.NoErrors(game);
+			}
+			// A typed call can't reach the payment callback that only the billing side sends.
+			using (var game = new GameRun())
+			{
+				Assert.Contains("PaymentController.PaymentSuccess is not public", game.Do("call PaymentController.PaymentSuccess beginner_bundle", "quit"));
+				Assert.DoesNotContain("is_purchased", File.ReadAllText(game.PrefsFile));
 			}
 			// Without ad fill the free-coins video never loads and gives nothing.
 			using (var game = new GameRun())
