@@ -63,7 +63,7 @@ public class AppStartBridge : MonoBehaviour
 
 	/// <summary>
 	/// Clears the previous result first. The URL host becomes the command, and a URL with no host
-	/// gives false. A malformed string makes new Uri throw.
+	/// gives false, as does a malformed string.
 	/// </summary>
 	private bool ParseOpenUrl(string url)
 	{
@@ -72,7 +72,10 @@ public class AppStartBridge : MonoBehaviour
 		if (string.IsNullOrEmpty(url)) {
 			return false;
 		}
-		Uri uri = new Uri(url);
+		Uri uri;
+		if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) {
+			return false;
+		}
 		string host = uri.Host;
 		if (string.IsNullOrEmpty(host)) {
 			return false;

@@ -11,15 +11,40 @@ namespace Game.Tests
 	public class LinkTests
 	{
 		[Fact]
-		public void LaunchLinkReachesGiftCodeMonitorAndLaterLinksWithAHostReachTheListeners()
+		public void AGiftLinkGrantsItsCoinsOncePerCode()
 		{
-			using (var game = new GameRun(host: "{\"launch_url\":\"app://gift?code=ABC&ch=mail\"}"))
+			string host = "{\"launch_url\":\"app://gift?code=SPRING&coins=100\"}";
+			string prefs;
+			using (var game = new GameRun(host: host))
 			{
-				Assert.Contains("GiftCodeMonitor: gift [code, ABC], [ch, mail]", game.Errors);
-				game.Do("wait 1", "open app://reward?coins=50;coins=60", "open app:nohost?code=1", "open app://home");
-				Assert.Contains("GiftCodeMonitor: reward [coins, 50,60]\n", game.Errors);
-				Assert.Contains("GiftCodeMonitor: home\n", game.Errors);
-				Assert.DoesNotContain("nohost", game.Errors);
+				prefs = game.PrefsFile;
+				Assert.Contains("Message \"+100\"", game.Do("wait 1", "screen"));
+				game.Do("call GiftRemindDialog.OnOkBtnClicked", "wait 1");
+				// The same code again, a link with no host, another command, no coins: nothing.
+				string again = game.Do("open app://gift?code=SPRING&coins=100", "open app:gift?code=A&coins=5",
+					"open app://home?code=B&coins=5", "open app://gift?code=C", "wait 1", "screen");
+				Assert.DoesNotContain("GiftRemindDialog(Clone)", again);
+				Assert.Contains(Saved.Coins + "\"300\"", again);
+				Assert.Contains("Message \"+50\"", game.Do("open app://gift?code=SUMMER&coins=50", "wait 1", "screen"));
+				Saved.NoErrors(game);
+				game.Do("quit");
+			}
+			using (var game = new GameRun(host: host, prefsFile: prefs))
+			{
+				string restarted = game.Do("wait 1", "screen");
+				Assert.DoesNotContain("GiftRemindDialog(Clone)", restarted);
+				Assert.Contains(Saved.Coins + "\"300\"", restarted);
+			}
+		}
+
+		[Fact]
+		public void AMalformedLaunchLinkStillLetsTheKeywordAndLaterLinksIn()
+		{
+			using (var game = new GameRun(host: "{\"launch_url\":\"not a url\",\"refer_keyword\":\"ghost\"}"))
+			{
+				Assert.Contains("Message \"+5\"", game.Do("wait 1", "open app://gift?code=LATE&coins=5", "wait 1", "screen"));
+				string level = game.Do("call GiftRemindDialog.OnOkBtnClicked", "call HomeController.OnPlayButtonClicked", "wait 1", "screen");
+				Assert.Contains("title \"The Harbour Ghost\"", level);
 				Saved.NoErrors(game);
 			}
 		}
