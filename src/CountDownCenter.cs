@@ -3,15 +3,16 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Named countdowns in whole seconds of unscaled time, so they keep running while the game is
-/// paused. It lives on its own object, kept across scene loads, made on first use.
+/// Named countdowns in whole seconds of server time (Utils.TimeUtil.GetCurrentServerUnixTimeStamp),
+/// the clock their callers measure with, so they keep running while the game is paused. It lives on
+/// its own object, kept across scene loads, made on first use.
 /// </summary>
 public class CountDownCenter : MonoBehaviour
 {
 	private class CountDown
 	{
+		public int endTime;
 		public int secondsLeft;
-		public float elapsed;
 		public Action<int> onTick;
 	}
 
@@ -34,13 +35,15 @@ public class CountDownCenter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Calls onTick with the seconds left at once, then once a second until it has called it with 0.
+	/// Calls onTick with the seconds left at once, then each time they change until it has called it
+	/// with 0.
 	/// Starting a key that is already counting replaces that countdown.
 	/// </summary>
 	public void StartCountDown(int seconds, string key, Action<int> onTick)
 	{
 		CountDown countDown = new CountDown();
 		countDown.secondsLeft = Math.Max(seconds, 0);
+		countDown.endTime = Utils.TimeUtil.GetCurrentServerUnixTimeStamp() + countDown.secondsLeft;
 		countDown.onTick = onTick;
 		countDowns[key] = countDown;
 		Tick(key, countDown);
@@ -55,14 +58,14 @@ public class CountDownCenter : MonoBehaviour
 	{
 		// A tick may start or stop countdowns, so the loop runs over a copy and skips any that
 		// were replaced or stopped meanwhile.
+		int now = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
 		foreach (KeyValuePair<string, CountDown> pair in new List<KeyValuePair<string, CountDown>>(countDowns))
 		{
 			CountDown countDown = pair.Value;
-			countDown.elapsed += Time.unscaledDeltaTime;
-			while (countDown.elapsed >= 1f && IsRunning(pair.Key, countDown))
+			int secondsLeft = Math.Max(countDown.endTime - now, 0);
+			if (secondsLeft != countDown.secondsLeft && IsRunning(pair.Key, countDown))
 			{
-				countDown.elapsed -= 1f;
-				countDown.secondsLeft -= 1;
+				countDown.secondsLeft = secondsLeft;
 				Tick(pair.Key, countDown);
 			}
 		}

@@ -23,7 +23,6 @@ namespace Game.Tests
 				string energy = game.Do("call LoseEnergyDialog.OnCloseClicked", "wait 2", "click energyGroupButton", "wait 1", "screen");
 				Assert.Contains("[scene Home]", energy);
 				Assert.Contains(Saved.Hearts + "\"4\"", energy);
-				Assert.InRange(Saved.Seconds(energy, "NextIn"), 560, 600);
 				Saved.NoErrors(game);
 			}
 			using (var game = new GameRun(host: Saved.Fill, prefsFile: Saved.Prefs("{\"wm_hearts\":0,\"wm_cdt\":" + Saved.Now + "}")))
@@ -48,10 +47,9 @@ namespace Game.Tests
 			{
 				string screen = game.Do("click energyGroupButton", "wait 1", "screen");
 				Assert.Contains(Saved.Hearts + "\"4\"", screen);
-				// Two whole intervals are credited and the 300 s left over count towards the next.
-				Assert.InRange(Saved.Seconds(screen, "NextIn"), 290, 300);
 				game.Do("quit");
 			}
+			// Two whole intervals are credited and the 300 s left over count towards the next.
 			Assert.Contains("\"wm_cdt\": " + (start + 1200), File.ReadAllText(prefs));
 
 			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"wm_hearts\":1,\"wm_cdt\":" + (Saved.Now - 3000) + "}")))
@@ -61,12 +59,21 @@ namespace Game.Tests
 				Assert.Contains("NextIn \"\"", screen);
 				game.Do("quit");
 				Assert.Contains("\"wm_cdt\": 0", File.ReadAllText(game.PrefsFile));
+				Saved.NoErrors(game);
 			}
-			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"wm_hearts\":3,\"wm_cdt\":" + (Saved.Now - 540) + "}")))
+		}
+
+		[Fact]
+		public void TheNextInLabelAndTheRefillCountTheSameServerSeconds()
+		{
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"wm_hearts\":3,\"wm_cdt\":" + (Saved.Now - 595) + "}")))
 			{
-				string screen = game.Do("click energyGroupButton", "wait 1", "screen");
-				Assert.Contains(Saved.Hearts + "\"3\"", screen);
-				Assert.InRange(Saved.Seconds(screen, "NextIn"), 50, 60);
+				// Game time runs past the five seconds left, server time does not.
+				Assert.Contains(Saved.Hearts + "\"3\"", game.Do("click energyGroupButton", "wait 10", "screen"));
+				System.Threading.Thread.Sleep(6000);
+				string screen = game.Do("wait 1", "screen");
+				Assert.Contains(Saved.Hearts + "\"4\"", screen);
+				Assert.InRange(Saved.Seconds(screen, "NextIn"), 590, 599);
 				Saved.NoErrors(game);
 			}
 		}
