@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -101,16 +102,9 @@ public class Dialog: MonoBehaviour
 		SoundManager.ClickSound();
         this.PlayCloseAnim(() =>
         {
-            // Pops down to and including this dialog, which also drops any dialogs stacked above
-            // it. Nothing happens if it was already removed.
-            while (dialogs.Count > 0 && dialogs.Contains(this))
-            {
-                Dialog dialog = dialogs.Pop();
-                if (dialog == this)
-                {
-                    break;
-                }
-            }
+            // Removes only this dialog, so one opened above it while it closed stays reachable by
+            // back. Nothing happens if it was already removed.
+            dialogs = new Stack<Dialog>(dialogs.Where(dialog => dialog != this).Reverse());
 
             if (null != onComplete)
             {

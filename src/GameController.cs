@@ -108,7 +108,7 @@ public class GameController : BaseController
 
 		if (UserStrategy.ShouldHintCostCoin())
 		{
-			specialOfferEntry.gameObject.SetActive(TestHelper.ShouldShowIAPGuide(false) && IapStrategy.IsInIAPGuideShowTime());
+			specialOfferEntry.gameObject.SetActive(IapStrategy.IsInIAPGuideShowTime());
 			RegEventDispatcher.AddEventListener<AppEvent<int>>("show_float_iap_guide", ShowFloatIAPGuide);
 		}
 		else

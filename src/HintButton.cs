@@ -10,7 +10,6 @@ public class HintButton : MonoBehaviour {
     [SerializeField] private Text freeHintText;
 
     private Sequence seq;
-    private int lastFreeHintCount;
     
     private void Start() {
         light.gameObject.SetActive(false);
@@ -18,14 +17,6 @@ public class HintButton : MonoBehaviour {
 
     private void Update() {
         int freeHintCount = UserStrategy.GetFreeHint();
-
-        // While the count stays at 0 after dropping from 1, lastFreeHintCount is never updated, so
-        // the free-hint badge keeps showing "1" and the ad badge does not appear.
-        if (lastFreeHintCount == 1 && freeHintCount == 0) {
-            return;
-        }
-        lastFreeHintCount = freeHintCount;
-        
 
         if (freeHintCount > 0) {
             ad.gameObject.SetActive(false);

@@ -79,13 +79,13 @@ public class RateUsDialog : Dialog
     {
         number = 5;
         PlayedAnim();
-        fivePanel.SetActive(true);
-        fourPanel.SetActive(false);
         lastNumber = 5;
     }
 
     void PlayedAnim()
     {
+        fivePanel.SetActive(number == 5);
+        fourPanel.SetActive(number < 5);
         // The panel grows only on the first star click: the bottom rect doubles its height, for
         // example 300 to 600, and the top moves to y 360.
         if (!anim)

@@ -293,5 +293,33 @@ namespace Game.Tests
 				Saved.NoErrors(game);
 			}
 		}
+
+		[Fact]
+		public void AfterTheLastFreeHintTheHintButtonShowsTheAdBadge()
+		{
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"free_hint_count\":1}")))
+			{
+				Saved.StartLevel(game);
+				Assert.Contains("hintButton [button]\n    hintImage\n    freeHint\n", game.Screen());
+				Assert.Contains("hintButton [button]\n    hintImage\n    ad\n", game.Do("call GameController.OnHintClick", "wait 1", "screen"));
+				Saved.NoErrors(game);
+			}
+		}
+
+		[Fact]
+		public void BackOnTheQuitDialogFromPauseClosesItAndPlayGoesOn()
+		{
+			using (var game = new GameRun())
+			{
+				Saved.StartLevel(game);
+				game.Do("wait 31");
+				Assert.Contains("QuitGameDialog(Clone)", Saved.Pause(game, "btnHome", "wait 1", "screen"));
+				string back = game.Do("back", "wait 1", "screen");
+				Assert.DoesNotContain("QuitGameDialog(Clone)", back);
+				Assert.DoesNotContain("PauseDialog(Clone)", back);
+				Assert.True(Saved.Clock(game.Do("wait 2", "screen")) < Saved.Clock(back));
+				Saved.NoErrors(game);
+			}
+		}
 	}
 }

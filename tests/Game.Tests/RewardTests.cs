@@ -91,7 +91,8 @@ namespace Game.Tests
 		public void AtLevelTwentyTheIapOfferOpensAndItsFloatButtonStaysUntilItEnds()
 		{
 			// Chapter 2, level 10 is display level 20; hints are paid with coins.
-			using (var game = new GameRun(host: Saved.Fill, prefsFile: Saved.Prefs("{\"current_chapter\":2,\"current_lvl\":10,\"chk_hfc_enable\":1,\"hcnab\":1}")))
+			string prefs = Saved.Prefs("{\"current_chapter\":2,\"current_lvl\":10,\"chk_hfc_enable\":1,\"hcnab\":1}");
+			using (var game = new GameRun(host: Saved.Fill, prefsFile: prefs))
 			{
 				string offer = game.Do("call HomeController.OnPlayButtonClicked", "wait 4", "screen");
 				Assert.Contains("IapGuideDialog(Clone)", offer);
@@ -107,14 +108,23 @@ namespace Game.Tests
 				Assert.DoesNotContain("IapGuideDialog(Clone)", floating);
 				Assert.Matches("specialOfferEntry\n    btn \\[button\\]\n    timeText \"0[23]:\\d\\d:\\d\\d\"\n    offText \"50%\"", floating);
 				Assert.Contains("IapGuideDialog(Clone)", game.Do("click btn", "wait 1", "screen"));
+				game.Do("quit");
+			}
+			// Restarted while the offer runs: the button is there and the offer not opened again.
+			using (var game = new GameRun(host: Saved.Fill, prefsFile: prefs))
+			{
+				string again = game.Do("call HomeController.OnPlayButtonClicked", "wait 4", "screen");
+				Assert.DoesNotContain("IapGuideDialog(Clone)", again);
+				Assert.Contains("specialOfferEntry\n    btn [button]", again);
+				Assert.Contains("IapGuideDialog(Clone)", game.Do("click btn", "wait 1", "screen"));
 
 				// The host's clock sync reports a time past the offer's end.
 				string ended = game.Do("click Close", "wait 1", "call SyncTime.OnTimestampSynced " + (Saved.Now + 3 * 3600 + 60), "wait 1", "screen");
 				Assert.DoesNotContain("specialOfferEntry", ended);
 				game.Do("quit");
-				string prefs = System.IO.File.ReadAllText(game.PrefsFile);
-				Assert.DoesNotContain("free_hint_count", prefs);
-				Assert.DoesNotContain("\"wm_coins\": 4200", prefs);
+				string saved = System.IO.File.ReadAllText(prefs);
+				Assert.DoesNotContain("free_hint_count", saved);
+				Assert.DoesNotContain("\"wm_coins\": 4200", saved);
 				Saved.NoErrors(game);
 			}
 		}

@@ -53,7 +53,7 @@ namespace Game.Tests
 
 				string rate = game.Do("click RateUs", "wait 1", "screen");
 				Assert.Contains("Text \"Rate 5 Stars in Google Play?\"", rate);
-				string three = game.Do("click Star3", "wait 1", "screen");
+				string three = game.Do("click Star5", "wait 1", "click Star3", "wait 1", "screen");
 				Assert.Contains("Feedback\n        Submit [button]", three);
 				Assert.DoesNotContain("FiveStars", three);
 				string sent = game.Do("click Submit", "wait 1", "screen");
