@@ -333,8 +333,10 @@ namespace Game.Tests
 			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"free_hint_count\":1}")))
 			{
 				Saved.StartLevel(game);
-				Assert.Contains("hintButton [button]\n    hintImage\n    freeHint\n", game.Screen());
-				Assert.Contains("hintButton [button]\n    hintImage\n    ad\n", game.Do("call GameController.OnHintClick", "wait 1", "screen"));
+				Assert.Contains("    freeHint\n      freeHintText \"1\"\n", game.Screen());
+				string used = game.Do("call GameController.OnHintClick", "wait 1", "screen");
+				Assert.Contains("    hintImage\n    ad\n", used);
+				Assert.DoesNotContain("freeHint", used);
 				Saved.NoErrors(game);
 			}
 		}
