@@ -264,21 +264,20 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A click at a local point of the object (from the centre of its rect). Like Unity's GraphicRaycaster, the
-		/// topmost graphic under that point, the last in screen order, takes it and gives it to
-		/// the nearest pointer-click handler at or above it.
+		/// A click at a local point of the object (from the centre of its rect). Like Unity's
+		/// GraphicRaycaster, the topmost graphic under that point, the last in screen order, takes
+		/// it and gives it to the nearest pointer-click handler at or above it.
 		/// </summary>
 		private static void Tap(string name, float x, float y)
 		{
-			GameObject go = EngineLoop.LiveObjects(true).LastOrDefault(o => o.Matches(name));
-			if (go == null)
+			RectTransform target = Find<RectTransform>(name);
+			if (target == null)
 			{
 				Console.WriteLine("no object " + name);
 				return;
 			}
-			Vector2 screenPoint = ScreenPoint(go, x, y);
-			var world = new Vector3(screenPoint.x - Screen.width / 2f, screenPoint.y - Screen.height / 2f, 0);
-			GameObject hit = EngineLoop.LiveObjects(true).LastOrDefault(o => o.components.Any(c => c is Graphic g && g.enabled) && Covers(o.transform, world));
+			Vector2 screenPoint = ScreenPoint(target, x, y);
+			GameObject hit = EngineLoop.LiveObjects(true).LastOrDefault(o => o.components.Any(c => c is Graphic g && g.enabled) && Covers(o.transform, screenPoint));
 			IPointerClickHandler handler = null;
 			for (Transform t = hit?.transform; t != null && handler == null; t = t.parent)
 			{
@@ -304,8 +303,8 @@ namespace UnityEngine
 		/// </summary>
 		private static void HoldFingers(string[] parts)
 		{
-			GameObject go = parts.Length > 1 ? EngineLoop.LiveObjects(true).LastOrDefault(o => o.Matches(parts[1])) : null;
-			if (parts.Length > 1 && go == null)
+			RectTransform target = parts.Length > 1 ? Find<RectTransform>(parts[1]) : null;
+			if (parts.Length > 1 && target == null)
 			{
 				Console.WriteLine("no object " + parts[1]);
 				return;
@@ -313,7 +312,7 @@ namespace UnityEngine
 			var fingers = new System.Collections.Generic.List<Vector2>();
 			for (int i = 2; i + 1 < parts.Length; i += 2)
 			{
-				fingers.Add(ScreenPoint(go, float.Parse(parts[i], CultureInfo.InvariantCulture), float.Parse(parts[i + 1], CultureInfo.InvariantCulture)));
+				fingers.Add(ScreenPoint(target, float.Parse(parts[i], CultureInfo.InvariantCulture), float.Parse(parts[i + 1], CultureInfo.InvariantCulture)));
 			}
 			Input.fingers = fingers.ToArray();
 		}
@@ -322,22 +321,19 @@ namespace UnityEngine
 		/// The screen point (origin bottom left) of a local point measured from the centre of the
 		/// object's rect, through its transforms (world origin at the screen centre).
 		/// </summary>
-		private static Vector2 ScreenPoint(GameObject go, float x, float y)
+		private static Vector2 ScreenPoint(RectTransform rect, float x, float y)
 		{
-			var rect = (RectTransform)go.transform;
 			var fromPivot = new Vector3(x + (0.5f - rect.pivot.x) * rect.sizeDelta.x, y + (0.5f - rect.pivot.y) * rect.sizeDelta.y, 0);
 			Vector3 world = rect.position + Transform.Scale(rect.lossyScale, fromPivot);
 			return new Vector2(world.x + Screen.width / 2f, world.y + Screen.height / 2f);
 		}
 
-		private static bool Covers(Transform transform, Vector3 world)
+		private static bool Covers(Transform transform, Vector2 screenPoint)
 		{
 			var rect = (RectTransform)transform;
-			Vector3 scale = rect.lossyScale;
+			RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, screenPoint, null, out Vector2 local);
 			Rect area = rect.rect;
-			float x = (world.x - rect.position.x) / scale.x;
-			float y = (world.y - rect.position.y) / scale.y;
-			return x >= area.x && x <= area.x + area.width && y >= area.y && y <= area.y + area.height;
+			return local.x >= area.x && local.x <= area.x + area.width && local.y >= area.y && local.y <= area.y + area.height;
 		}
 	}
 
