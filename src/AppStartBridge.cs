@@ -127,6 +127,6 @@ public class AppStartBridge : MonoBehaviour
 			return null;
 		}
 
-		return uri.Query.TrimStart(new char[] { '?' }).Split(new char[] { '&', ';' }, StringSplitOptions.RemoveEmptyEntries).Select(parameter => parameter.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).GroupBy(parts => parts[0], parts => (parts.Length > 2 ? string.Join("=", parts, 1, parts.Length - 1) : (parts.Length > 1 ? parts[1] : string.Empty))).ToDictionary(grouping => grouping.Key, grouping => string.Join(",", grouping.ToArray()));
+		return uri.Query.TrimStart(new char[] { '?' }).Split(new char[] { '&', ';' }, StringSplitOptions.RemoveEmptyEntries).Select(parameter => parameter.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).Where(parts => parts.Length > 0).GroupBy(parts => parts[0], parts => (parts.Length > 2 ? string.Join("=", parts, 1, parts.Length - 1) : (parts.Length > 1 ? parts[1] : string.Empty))).ToDictionary(grouping => grouping.Key, grouping => string.Join(",", grouping.ToArray()));
 	}
 }

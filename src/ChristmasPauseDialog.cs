@@ -144,13 +144,17 @@ public class ChristmasPauseDialog: Dialog<ChristmasPauseDialogContext>
     }
     
     /// <summary>
-    /// Play resumes only once the close animation has finished.
+    /// Play resumes only once the close animation has finished, and only while resumeTimer is
+    /// still true.
     /// </summary>
     public override void Close()
     {
         Close(()=>
         {
-            GameEvents.GameResumeEvent.Invoke();
+            if (resumeTimer)
+            {
+                GameEvents.GameResumeEvent.Invoke();
+            }
         });
     }
 
@@ -158,7 +162,7 @@ public class ChristmasPauseDialog: Dialog<ChristmasPauseDialogContext>
 	{
 		SoundManager.ClickSound();
 		SceneNavigator.GoChristmasHome();
-		// resumeTimer is not read by the close path, so closing still raises the resume event.
+		// Must be set before Close, because the close callback reads it.
 		resumeTimer = false;
 		Close();
 	}

@@ -55,13 +55,14 @@ public class ChristmasWinDialog: Dialog<ChristmasWinDialogContext> {
 
 
     public override void Show() {
-        base.Show();
         // On screens near 4:3 (width/height within 0.1 of 0.75), the panel is raised to y=180 and
-        // scaled to 90% so it fits.
+        // scaled to 90% so it fits; this comes before base.Show, whose slide ends where the panel
+        // stands.
         if (Mathf.Abs(((float)Screen.width / Screen.height) - 3.0f / 4) < 0.1) {
             panel.GetComponent<RectTransform>().anchoredPosition = new Vector2(panel.GetComponent<RectTransform>().anchoredPosition.x, 180);
             panel.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
         }
+        base.Show();
     }
 
     public void OnNextClick() {

@@ -12,7 +12,7 @@ public class ClueCollection : MonoBehaviour
 
     /// <summary>
     /// Loads the prefab from Resources and spawns it under the parent; each call creates a new
-    /// instance, and the shown code never destroys it, so it stays after hiding.
+    /// instance, which destroys itself once hidden.
     /// </summary>
     public static void Collect(Transform parent, Sprite clueSprite)
     {
@@ -74,6 +74,6 @@ public class ClueCollection : MonoBehaviour
             .Join(clueImage.DOFade(0, animDuration).SetEase(Ease.InBack))
             .Insert(0.2f, background.transform.DOScale(0, animDuration))
             .Insert(0.2f, background.DOFade(0, animDuration))
-            ;
+            .OnComplete(() => Destroy(gameObject));
     }
 }

@@ -21,6 +21,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
     bool isPinching = false;
     bool isDragging = false;
     bool blocksClick = false;
+    bool isClickBlocked = false;
     Vector2 dragStartPos;
     float zoomSpeed = 0.001f;
     float scale = 1f;
@@ -66,11 +67,11 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
         }
         else if (Input.touchCount == 1)
         {
-            isPinching = false;
             if (!isDragging)
                 OnDragStart();
             else
                 OnDrag();
+            isPinching = false;
         }
         else
         {
@@ -81,7 +82,7 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
 
     public void BlockClick(bool isBlock)
     {
-        blocksClick = isBlock;
+        isClickBlocked = isBlock;
     }
 
     void OnPinchStart()
@@ -159,9 +160,9 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
             touchPos, imageCamera, out dragStartPos);
 
         isDragging = true;
-        // Every new one-finger touch starts as a possible tap. It becomes a drag only after moving
-        // more than 10 local units.
-        blocksClick = false;
+        // A new one-finger touch starts as a possible tap. It becomes a drag only after moving
+        // more than 10 local units. The finger left over from a pinch stays blocked.
+        blocksClick = isPinching;
     }
 
     void OnDrag()
@@ -332,9 +333,9 @@ public class PictureArea : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        // A drag that moved past the threshold, an active pinch, or an EventSystem drag suppresses
-        // the tap.
-        if ((isDragging && blocksClick) || isPinching || eventData.dragging)
+        // A block from BlockClick, a drag that moved past the threshold, an active pinch, or an
+        // EventSystem drag suppresses the tap.
+        if (isClickBlocked || (isDragging && blocksClick) || isPinching || eventData.dragging)
             return;
 
         // Move too much is not click

@@ -150,6 +150,7 @@ public class FailureDialog : Dialog {
 	}
 
 	public void OnExtraTimeBtnClick() {
+		isClickVideoBtn = true;
 		VideoController.Instance.TryLookVideo(AppRewardAd.MoreTime);
 	}
 

@@ -34,6 +34,7 @@ public class GameController : BaseController
 
 	[SerializeField] private FloatIAPGuideButton specialOfferEntry;
 	private GameObject[] guideHand = new GameObject[2];
+	private Sequence[] guideHandTutors = new Sequence[2];
 	public GameObject guideHandPrefab;
 
 	private float waitToShowHintBtnAnim = TIME_WAIT_SHOW_HINT_BTN_ANIM;
@@ -187,8 +188,8 @@ public class GameController : BaseController
 
 	void ShowGuideHand(int order)
 	{
-		// Both hands are created together on first use and reused on later calls. Each call starts
-		// another looping sequence on them.
+		// Both hands are created together on first use and reused on later calls. Each call
+		// replaces the looping sequence on them.
 		if (guideHand[0] == null)
 		{
 			guideHand[0] = Instantiate(guideHandPrefab);
@@ -201,7 +202,9 @@ public class GameController : BaseController
 			Image sprite = guideHand[i].transform.GetChild(0).GetComponent<Image>();
 			guideHand[i].transform.localScale = new Vector3(1f, 1f, 1f);
 
+			guideHandTutors[i]?.Kill();
             Sequence showTutor = DOTween.Sequence();
+			guideHandTutors[i] = showTutor;
 
 			showTutor.Append(sprite.DOFade(1, 2f));
 			showTutor.Append(sprite.DOFade(0, 0.1f));
@@ -240,6 +243,7 @@ public class GameController : BaseController
 		RegEventDispatcher.RemoveEventListener<AppEvent>("hintVideoLoaded", OnVideoLoaded);
 		RegEventDispatcher.RemoveEventListener<AppEvent<string>>("hintVideoRewarded", OnVideoReward);
 		RegEventDispatcher.RemoveEventListener<AppEvent>("hintVideoClosed", OnVideoClosed);
+		RegEventDispatcher.RemoveEventListener<AppEvent<int>>("show_float_iap_guide", ShowFloatIAPGuide);
 	}
 
 	protected override bool HandleBackEvent()
@@ -1113,8 +1117,9 @@ public class GameController : BaseController
 				RegEventDispatcher.DispatchEventWith("show_float_iap_guide", payableUnit.Off);
 			}, this);
 		}
-		else
+		else if (level != 1)
 		{
+			// On a chapter's first level the case file keeps the timer paused until it closes.
 			OnResume();
 		}
 	}

@@ -74,6 +74,7 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
         // 5400.
         screenX = 1080;
         scroll = GetComponent<ScrollRect>();
+        originalPos = content.anchoredPosition;
         // CurrentChapter is 1-based and CurIndex is 0-based. SetCurIndex shifts the content to
         // that page before the pages are created.
         SetCurIndex(LevelManager.Instance.CurrentChapter - 1);
@@ -201,8 +202,10 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
             {
                 CurIndex++;
                 canMove = false;
-                // canMove blocks any new move until the 0.5 s tween completes and re-enables it.
-                content.DOAnchorPosX(content.anchoredPosition.x - SingleItemWidth, 0.5f).OnComplete(() =>
+                // canMove blocks any new move until the 0.5 s tween completes and re-enables it. The
+                // tween ends at the page's place from the first page's, wherever a drag left the
+                // content.
+                content.DOAnchorPosX(originalPos.x - SingleItemWidth * CurIndex, 0.5f).OnComplete(() =>
                 {
                     OnPageChange?.Invoke(CurIndex);
                     canMove = true;
@@ -215,7 +218,7 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
             {
                 CurIndex--;
                 canMove = false;
-                content.DOAnchorPosX(content.anchoredPosition.x + SingleItemWidth, 0.5f).OnComplete(() =>
+                content.DOAnchorPosX(originalPos.x - SingleItemWidth * CurIndex, 0.5f).OnComplete(() =>
                 {
                     OnPageChange?.Invoke(CurIndex);
                     canMove = true;
@@ -294,11 +297,10 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
 
     public void ChangeBtnActive()
     {
-        // The last-page check runs first, so with a single chapter (index 0) the left arrow is
-        // shown. ListPageValueInit hides it again afterwards.
+        // The last-page check runs first; with a single chapter (index 0) both arrows stay hidden.
         if (CurIndex == LevelManager.Instance.ChapterCount - 1)
         {
-            btnLeft.gameObject.SetActive(true);
+            btnLeft.gameObject.SetActive(CurIndex > 0);
             btnRight.gameObject.SetActive(false);
         }
         else if (CurIndex == 0)

@@ -64,11 +64,11 @@ public class LevelTransition : MonoBehaviour {
 	public void PlayGoneAnim(System.Action onComplete) {
 		// Real time is used so the measure keeps running when Time.timeScale changes.
 		float elapsed = Time.realtimeSinceStartup - transitionStartTime;
+		float remaining = MIN_TRANSITION_DURATION - elapsed;
 		float duration = 0.5f;
-		if (elapsed > 0) {
-			Timer.Schedule(elapsed, () => {
-				// The fade-out is delayed by the time already spent on this screen before it
-				// starts.
+		if (remaining > 0) {
+			Timer.Schedule(remaining, () => {
+				// The fade-out waits until the screen has been shown for MIN_TRANSITION_DURATION.
 				DOTween.Sequence()
 					.Append(title.DOFade(0.0f, duration))
 					.Join(title.GetComponent<RectTransform>().DOAnchorPosX(1100f, duration/1.5f, false).SetEase(Ease.InOutFlash))

@@ -139,13 +139,13 @@ public class NewModeGameController : MonoBehaviour
 	private void OnWrongEvent()
 	{
 		// The penalty popup appears only while total penalties fit in the level time; with 60s
-		// total and 5s per wrong tap, at most 12 popups. wrongCount is never raised here, so the
-		// count stays at its start value.
+		// total and 5s per wrong tap, at most 12 popups.
 		if (wrongCount < TIME_TOTAL / TIME_DECREASE_ON_WRONG)
 		{
 			var go = Instantiate(reduceTimerPrefab, canvas.transform);
 		}
 		Vibrate();
+		wrongCount++;
 	}
 
 	private void Vibrate()

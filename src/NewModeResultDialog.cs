@@ -219,6 +219,7 @@ public class NewModeResultDialog : Dialog<NewModeResultDialogContext>
         if (dialogContext!=null && !dialogContext.IsWin && Reg.isNewModePlayFirstFail){
             Reg.isNewModePlayFirstFail = false;
             }
+        Close();
     }
 
     public void OnAnswerClick()

@@ -84,6 +84,7 @@ public class PrintScreen : MonoBehaviour
 
 		byte [] bytes = screenShot.EncodeToPNG();
 		Destroy (screenShot);
+		screenShot = new Texture2D(width, width, TextureFormat.RGBA32, false);
 		// For example, level 7 and index 3 give 007_003.png.
 		System.IO.File.WriteAllBytes("Assets/Resources/Diffs/" + string.Format("{0:000}_{1:000}.png", levelInfo.Id, index), bytes);
 		shoot = true;

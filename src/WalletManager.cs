@@ -403,8 +403,8 @@ public class LevelManager
 			// The flag is set before reloading, so the reload performs the swap, as do later
 			// launches.
 			PlayerPrefs.SetInt("need_swap_chapter", 1);
-			AppStartBridge.Instance.RemoveKeywordUpdateListener(OnReferKeywordUpdate);
 			LoadLevelConfig();
+			AppStartBridge.Instance.RemoveKeywordUpdateListener(OnReferKeywordUpdate);
 		}
 	}
 
@@ -432,10 +432,10 @@ public class LevelManager
 			return;
 		}
 
-		// The listener is removed before reloading, so the reorder happens at most once per
-		// session.
-		AppStartBridge.Instance.RemoveKeywordUpdateListener(OnReferKeywordUpdate);
+		// The listener is removed after reloading, which adds it again, so the reorder happens at
+		// most once per session.
 		LoadLevelConfig();
+		AppStartBridge.Instance.RemoveKeywordUpdateListener(OnReferKeywordUpdate);
 	}
 
 	public void RecordNewModeLevel(int order)

@@ -89,6 +89,12 @@ namespace Game.Tests
 				Assert.Contains("digitTime \"00:57\"", game.Do("call CaseInfoDialog.OnContinueClick", "wait 3", "screen"));
 				Saved.NoErrors(game);
 			}
+			// With hints costing coins, a later chapter's case file holds the clock as well.
+			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"current_chapter\":2,\"current_lvl\":1,\"passed_chapter\":1,\"chk_hfc_enable\":1,\"hcnab\":1}")))
+			{
+				Assert.Contains("digitTime \"\"", game.Do("call HomeController.OnPlayButtonClicked", "wait 5", "screen"));
+				Saved.NoErrors(game);
+			}
 			// Chapter 2's last level has no ending view: the case file closes the chapter.
 			using (var game = new GameRun(prefsFile: Saved.Prefs("{\"current_chapter\":2,\"current_lvl\":3,\"passed_chapter\":1,\"passed_lvl\":2}")))
 			{

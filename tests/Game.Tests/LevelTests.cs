@@ -19,7 +19,8 @@ namespace Game.Tests
 				string transition = game.Do("call HomeController.OnPlayButtonClicked", "wait 0.5", "screen");
 				Assert.Contains("InternalTransitionObject", transition);
 				Assert.Contains("title \"The Stolen Necklace\"\n  subTitle \"Level 1\"", transition);
-				string screen = game.Do("wait 2", "screen");
+				Assert.DoesNotContain("InternalTransitionObject", game.Do("wait 0.8", "screen"));
+				string screen = game.Do("wait 1.2", "screen");
 				Assert.Contains("[scene Level]", screen);
 				Assert.Contains("Picture_001(Clone)", screen);
 				Assert.Contains("foundCount \"(0/3)\"", screen);
@@ -247,6 +248,9 @@ namespace Game.Tests
 
 				string back = game.Do("touch " + Up + " -400 0 400 0", "touch " + Up + " -10 0 10 0", "touch", "screen");
 				Assert.DoesNotContain("Picture_001(Clone) [scale", back);
+				// The finger left on the picture after a pinch lifts as no tap.
+				string left = game.Do("touch " + Up + " 100 -50 300 -50", "touch " + Up + " 100 -50", "tap " + Up + " 100 -50", "touch", "screen");
+				Assert.Contains("foundCount \"(1/3)\"", left);
 				Saved.NoErrors(game);
 			}
 		}
