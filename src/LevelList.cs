@@ -203,8 +203,8 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
                 CurIndex++;
                 canMove = false;
                 // canMove blocks any new move until the 0.5 s tween completes and re-enables it. The
-                // tween ends at the page's place from the first page's, wherever a drag left the
-                // content.
+                // tween ends at the page's own place, counted from where the first page started,
+                // wherever a drag left the content.
                 content.DOAnchorPosX(originalPos.x - SingleItemWidth * CurIndex, 0.5f).OnComplete(() =>
                 {
                     OnPageChange?.Invoke(CurIndex);
