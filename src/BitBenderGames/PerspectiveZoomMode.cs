@@ -1,4 +1,4 @@
-namespace SyvoTra
+namespace BitBenderGames
 {
 	/// <summary>
 	/// FIELD_OF_VIEW is 0, so an unassigned PerspectiveZoomMode field selects it.

@@ -1,4 +1,4 @@
-namespace SyvoTra
+namespace BitBenderGames
 {
 	/// <summary>
 	/// Straight_0_Degrees is 0, so an unassigned SnapAngle field selects it.

@@ -1,4 +1,4 @@
-namespace SyvoTra
+namespace BitBenderGames
 {
 	/// <summary>
 	/// DEFAULT is 0, so an unassigned AutoScrollDampMode field selects DEFAULT.

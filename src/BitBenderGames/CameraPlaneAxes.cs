@@ -1,4 +1,4 @@
-namespace SyvoTra
+namespace BitBenderGames
 {
 	/// <summary>
 	/// XY_2D_SIDESCROLL is 0, so an unassigned field selects the side-scrolling plane.
