@@ -96,25 +96,25 @@ public class AppInterstialAd
 /// </summary>
 public class AppRewardAd
 {
-    public static AppRewardAd Double = new AppRewardAd(7, "doubleVideoLoaded", "doubleVideoRewarded", "doubleVideoClosed", "doubleVideoClicked");
+    public static AppRewardAd Double = new AppRewardAd(AdViewIDConstants.Double, "doubleVideoLoaded", "doubleVideoRewarded", "doubleVideoClosed", "doubleVideoClicked");
 
-    public static AppRewardAd Hint = new AppRewardAd(3, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
+    public static AppRewardAd Hint = new AppRewardAd(AdViewIDConstants.Hint, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
 
-    public static AppRewardAd FreeCoin = new AppRewardAd(4, "freeCoinVideoLoaded", "freeCoinVideoRewarded", "freeCoinVideoClosed", "freeCoinVideoClicked");
+    public static AppRewardAd FreeCoin = new AppRewardAd(AdViewIDConstants.FreeCoin, "freeCoinVideoLoaded", "freeCoinVideoRewarded", "freeCoinVideoClosed", "freeCoinVideoClicked");
 
-    public static AppRewardAd ScratchCard = new AppRewardAd(31, "SCVideoLoaded", "SCVideoRewarded", "SCVideoClosed", "SCVideoClicked");
+    public static AppRewardAd ScratchCard = new AppRewardAd(AdViewIDConstants.ScratchCard, "SCVideoLoaded", "SCVideoRewarded", "SCVideoClosed", "SCVideoClicked");
 
-    public static AppRewardAd Relive = new AppRewardAd(9, "reliveVideoLoaded", "reliveVideoRewarded", "reliveVideoClosed", "reliveVideoClicked");
+    public static AppRewardAd Relive = new AppRewardAd(AdViewIDConstants.Relive, "reliveVideoLoaded", "reliveVideoRewarded", "reliveVideoClosed", "reliveVideoClicked");
 
-    public static AppRewardAd MoreTime = new AppRewardAd(10, "moreTimeVideoLoaded", "moreTimeVideoRewarded", "moreTimeVideoClosed", "moreTimeVideoClicked");
+    public static AppRewardAd MoreTime = new AppRewardAd(AdViewIDConstants.MoreTime, "moreTimeVideoLoaded", "moreTimeVideoRewarded", "moreTimeVideoClosed", "moreTimeVideoClicked");
     
     /// <summary>
     /// HintTest1 and HintTest2 reuse the Hint event names, so listeners cannot tell which of the
     /// three view ids fired.
     /// </summary>
-    public static AppRewardAd HintTest1 = new AppRewardAd(17, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
+    public static AppRewardAd HintTest1 = new AppRewardAd(AdViewIDConstants.HINT_TEST1, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
 
-    public static AppRewardAd HintTest2 = new AppRewardAd(18, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
+    public static AppRewardAd HintTest2 = new AppRewardAd(AdViewIDConstants.HINT_TEST2, "hintVideoLoaded", "hintVideoRewarded", "hintVideoClosed", "hintVideoClicked");
 
     public AppRewardAd(int viewId, string eventLoaded, string eventRewarded, string eventClosed, string eventClicked)
     {

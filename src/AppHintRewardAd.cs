@@ -72,11 +72,11 @@ public class AppHintRewardAd
     static AppHintRewardAd()
     {
         // View ids need to be the same as registered in java
-        Double = new AppHintRewardAd(7);
-        Hint = new AppHintRewardAd(3);
-        FreeCoin = new AppHintRewardAd(4);
-        ScratchCard = new AppHintRewardAd(31);
-        Relive = new AppHintRewardAd(9);
+        Double = new AppHintRewardAd(AdViewIDConstants.Double);
+        Hint = new AppHintRewardAd(AdViewIDConstants.Hint);
+        FreeCoin = new AppHintRewardAd(AdViewIDConstants.FreeCoin);
+        ScratchCard = new AppHintRewardAd(AdViewIDConstants.ScratchCard);
+        Relive = new AppHintRewardAd(AdViewIDConstants.Relive);
     }
 
 

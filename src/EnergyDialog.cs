@@ -81,7 +81,7 @@ public class EnergyDialog : Dialog
             {
                 buttonsGroup.gameObject.SetActive(true);
             }
-            else if (WalletManager.Instance.Hearts < 5)
+            else if (WalletManager.Instance.Hearts < WalletManager.MaxHeartCount)
             {
                 //隐藏按钮区域
                 buttonsGroup.gameObject.SetActive(false);
@@ -129,10 +129,10 @@ public class EnergyDialog : Dialog
     {
         energyText.text = energy.ToString();
         // Five is the heart cap here; with 3 hearts this shows "+2" and the cost is 400.
-        fillCountText.text = string.Format("+{0}", 5 - WalletManager.Instance.Hearts);
+        fillCountText.text = string.Format("+{0}", WalletManager.MaxHeartCount - WalletManager.Instance.Hearts);
         fillCostText.text = GetCurrentCost().ToString();
         // At full hearts both refill buttons are hidden and only close remains.
-        if (energy == 5)
+        if (energy == WalletManager.MaxHeartCount)
         {
             tipText.text = "LIVES ARE FULL";
             coinButton.gameObject.SetActive(false);
@@ -146,7 +146,7 @@ public class EnergyDialog : Dialog
     /// </summary>
     private int GetCurrentCost()
     {
-        return 200 * (5 - WalletManager.Instance.Hearts);
+        return WalletManager.EnergyCost * (WalletManager.MaxHeartCount - WalletManager.Instance.Hearts);
     }
 
     private void OnVideoReward(AppEvent<string> evt)

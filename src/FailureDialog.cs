@@ -189,7 +189,7 @@ public class FailureDialog : Dialog {
 			this.Close();
 			WalletManager.Instance.AddHearts(1);
 
-			GameEvents.GameAddTimeEvent.Invoke(60);
+			GameEvents.GameAddTimeEvent.Invoke(BottomBar.ADD_TIME_ON_FAIL);
 		}
 	}
 }

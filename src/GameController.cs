@@ -452,10 +452,10 @@ public class GameController : BaseController
 			AnswerPosition answerPosition = ShowHint();
 			LogHint(answerPosition, true);
 			FirebaseAnalyticsUtil.recordUserBehavior("Play_hint_free");
-		} else if (WalletManager.Instance.Coins >= 100)
+		} else if (WalletManager.Instance.Coins >= WalletManager.HintCost)
 		{
 			SoundManager.HintSound();
-			WalletManager.Instance.ConsumeCoins(100);
+			WalletManager.Instance.ConsumeCoins(WalletManager.HintCost);
 			AnswerPosition answerPosition = ShowHint();
 			LogHint(answerPosition, false);
 			FirebaseAnalyticsUtil.recordUserBehavior("Play_hint_coin");
@@ -668,7 +668,7 @@ public class GameController : BaseController
 				// In the mode without coin hints, the time-out offer is shown at most once per
 				// level and only with at least 200 coins. Otherwise the failure dialog opens, and
 				// any owed hint ad plays 2.3s later.
-				if (!timeOutHasShown && WalletManager.Instance.Coins >= 200)
+				if (!timeOutHasShown && WalletManager.Instance.Coins >= WalletManager.MoreTimeCoins)
 				{
 					timeOutHasShown = true;
 					DialogUtil.ShowDialogWithContext("TimeOutDialog", new TimeOutDialogContext(chapter, false) { PlayHintOnFail = showVideoAdAfterWin });

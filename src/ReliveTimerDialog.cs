@@ -37,14 +37,13 @@ public class ReliveTimerDialog : Dialog<ReliveTimerDialogContext>
     private void Start()
     {
         RegEvents();
-        // The 200 coin cost is checked here, shown in the text, and spent in OnConsumeClick; these
-        // three values must stay equal.
-        if(WalletManager.Instance.Coins < 200)
+        // The MoreTimeCoins cost is checked here, shown in the text, and spent in OnConsumeClick.
+        if(WalletManager.Instance.Coins < WalletManager.MoreTimeCoins)
         {
             consumeButton.interactable = false;
         }
 
-        energyCostText.text = 200.ToString();
+        energyCostText.text = WalletManager.MoreTimeCoins.ToString();
         int time = ConfigController.GetLevelTime();
         // Whole minutes are shown as minutes, for example 120 becomes "+2MIN", and 90 becomes
         // "+90s".
@@ -130,10 +129,10 @@ public class ReliveTimerDialog : Dialog<ReliveTimerDialogContext>
 
     public void OnConsumeClick()
     {
-        if (WalletManager.Instance.Coins >= 200)
+        if (WalletManager.Instance.Coins >= WalletManager.MoreTimeCoins)
         {
             isConsume = true;
-            WalletManager.Instance.ConsumeCoins(200);
+            WalletManager.Instance.ConsumeCoins(WalletManager.MoreTimeCoins);
             Close(Relive);
         }
         else

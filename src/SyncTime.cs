@@ -103,14 +103,14 @@ public class TestHelper
 		if (levelNum == 20 && !isFromHome) {
 			return true;
 		}
-		if (levelNum < 50) {
+		if (levelNum < IapStrategy.TARGET_LEVEL) {
 			return false;
 		}
 		if (levelNum < 100 && isFromHome) {
 			return false;
 		}
 
-		DateTime endTime = CPlayerPrefs.GetDateTime("last_iap_guide_end_time", DateTime.MinValue);
+		DateTime endTime = CPlayerPrefs.GetDateTime(IapStrategy.KEY_LAST_IAP_GUIDE_END_TIME, DateTime.MinValue);
 		if ((SyncTime.Instance.ServerTime - endTime).TotalHours < 5) {
 			return false;
 		}
@@ -119,7 +119,7 @@ public class TestHelper
 		if (WalletManager.Instance.Coins >= 300 && vc < 2) {
 			return false;
 		}
-		if (levelNum >= 50 && levelNum < 100 && IapStrategy.GetIAPGuideShowTimes () >= 2) {
+		if (levelNum >= IapStrategy.TARGET_LEVEL && levelNum < 100 && IapStrategy.GetIAPGuideShowTimes () >= 2) {
 			return false;
 		}
 

@@ -90,13 +90,13 @@ public class TimeOutDialog : Dialog<TimeOutDialogContext>
     {
         FirebaseAnalyticsUtil.recordUserBehavior("Timeout_coins");
         // With too few coins the shop opens and this dialog stays open.
-        if (WalletManager.Instance.Coins >= 200)
+        if (WalletManager.Instance.Coins >= WalletManager.MoreTimeCoins)
         {
-            WalletManager.Instance.ConsumeCoins(200);
-            PlatformUtils.ReportEvent("spent_coin", "timeout_add_time", 200.ToString());
+            WalletManager.Instance.ConsumeCoins(WalletManager.MoreTimeCoins);
+            PlatformUtils.ReportEvent("spent_coin", "timeout_add_time", WalletManager.MoreTimeCoins.ToString());
             Close(() =>
             {
-                GameEvents.GameAddTimeEvent.Invoke(60);
+                GameEvents.GameAddTimeEvent.Invoke(BottomBar.ADD_TIME_ON_FAIL);
             });
         }
         else
@@ -168,7 +168,7 @@ public class TimeOutDialog : Dialog<TimeOutDialogContext>
         {
             Close(() =>
             {
-                GameEvents.GameAddTimeEvent.Invoke(60);
+                GameEvents.GameAddTimeEvent.Invoke(BottomBar.ADD_TIME_ON_FAIL);
             });
         }
         isRewarded = false;
