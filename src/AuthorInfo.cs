@@ -31,14 +31,11 @@ public class AuthorInfo
     public static AuthorInfo Parse(JSONNode node)
     {
         // A missing "level" key reads as 0 through AsInt, and missing strings read as null.
-        int levelId = node["level"].AsInt;
-        string author = node["author"];
-        string url = node["url"];
         return new AuthorInfo
         {
-            LevelId = levelId,
-            Author = author,
-            Url = url,
+            LevelId = node["level"].AsInt,
+            Author = node["author"],
+            Url = node["url"],
         };
     }
 }

@@ -64,8 +64,7 @@ public static class CPlayerPrefs
 
         if (HasKey(key))
         {
-            string binDateTime = PlayerPrefs.GetString(key);
-            if (!DateTime.TryParse(binDateTime, out dateTime))
+            if (!DateTime.TryParse(PlayerPrefs.GetString(key), out dateTime))
             {
                 dateTime = defaultValue.HasValue ? defaultValue.Value : MonoSingleton<SyncTime>.Instance.ServerTime;
             }

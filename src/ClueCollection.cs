@@ -18,8 +18,7 @@ public class ClueCollection : MonoBehaviour
     {
         GameObject prefab = Resources.Load<GameObject>("Prefabs/ClueCollection");
         prefab = GameObject.Instantiate(prefab, parent);
-        ClueCollection cc = prefab.GetComponent<ClueCollection>();
-        cc.ShowClue(clueSprite);
+        prefab.GetComponent<ClueCollection>().ShowClue(clueSprite);
     }
 
     private void Start()

@@ -135,8 +135,7 @@ public class FailureDialog : Dialog {
 		Timer.Schedule(0.6f, () => {
 			energyCountAnim.text = energyCount.text;
 			energyCountAnim.gameObject.SetActive(true);
-			string energyString = string.Format("{0}", energy);
-			energyCount.text = energyString;
+			energyCount.text = string.Format("{0}", energy);
 			UnityUtil.SetAlpha(energyCount, 0f);
 			DOTween.Sequence()
 				.Append(energyCountAnim.GetComponent<RectTransform>().DOAnchorPosY(-160f, 1f).SetEase(Ease.OutCirc))

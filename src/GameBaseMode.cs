@@ -111,7 +111,7 @@ public class GameBaseMode : MonoBehaviour
 		else
 		{
 			GameEvents.ClickWrongEvent.Invoke();
-			timeLeft -= (int)ConfigController.GetPunishTime();
+			timeLeft -= ConfigController.GetPunishTime();
 			UpdateTime();
 		}
 	}

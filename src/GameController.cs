@@ -327,7 +327,7 @@ public class GameController : BaseController
 		// total and 5s per wrong tap, that is the first 12 wrong taps (0 to 11).
 		if (wrongCount < TIME_TOTAL / TIME_DECREASE_ON_WRONG)
 		{
-			GameObject obj = Instantiate(reduceTimerPrefab, canvas.transform);
+			Instantiate(reduceTimerPrefab, canvas.transform);
 		}
 
 		// The counter stops at 5. The level_error_5 event is then sent once, ever, guarded by its
@@ -499,7 +499,7 @@ public class GameController : BaseController
 			SoundManager.HintSound();
 			showVideoAdAfterWin = true;
 			immediateHint = true;
-			GameObject obj = Instantiate(hintTipPrefab, canvas.transform);
+			Instantiate(hintTipPrefab, canvas.transform);
 			AnswerPosition answerPosition = ShowHint();
 			LogHint(answerPosition, true);
 			FirebaseAnalyticsUtil.recordUserBehavior("Play_hint_adfill");

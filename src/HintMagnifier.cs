@@ -40,8 +40,7 @@ public class HintMagnifier : MonoBehaviour
         var color = magnifier.color;
         color.a = 0;
         magnifier.color = color;
-        var seq = DOTween.Sequence();
-        var sequence = seq.AppendInterval(autoHide?1f:0.1f)
+        var sequence = DOTween.Sequence().AppendInterval(autoHide?1f:0.1f)
             .Append(magnifier.DOFade(1, 0.5f));
 
         if (autoHide)

@@ -54,7 +54,6 @@ public class HomeController: BaseController
 	/// </summary>
 	private bool OnHandleNotification()
 	{
-		bool result = false;
 		if (!Reg.isHintNotifyHandled && PlatformUtils.IsFromHintNotify()) {
 			UserStrategy.AddFreeHint(1);
 			Reg.isHintNotifyHandled = true;
@@ -93,7 +92,7 @@ public class HomeController: BaseController
 			Reg.isWelcomRewardClaimed = true;
 			return false;
 		}
-		return result;
+		return false;
 	}
 
 	/// <summary>

@@ -37,8 +37,7 @@ public static class IapEvent
     /// </summary>
     private static string GetLabel()
     {
-        string label = string.Format("{0}@{1}@{2}", LevelManager.Instance.GetDisplayLevel(), 
+        return string.Format("{0}@{1}@{2}", LevelManager.Instance.GetDisplayLevel(), 
                         WalletManager.Instance.Coins, WalletManager.Instance.Hearts);
-        return label;
     }
 }

@@ -24,9 +24,7 @@ public class LoadingDialog : Dialog {
 			return;
 		}
 
-		LoadingDialog dialog = (LoadingDialog)DialogUtil.ShowDialog("LoadingPanel");
-
-		loadingPanel = dialog;
+		loadingPanel = (LoadingDialog)DialogUtil.ShowDialog("LoadingPanel");
 	}
 
 	public static void EndLoading() {

@@ -142,7 +142,7 @@ public class NewModeGameController : MonoBehaviour
 		// total and 5s per wrong tap, at most 12 popups.
 		if (wrongCount < TIME_TOTAL / TIME_DECREASE_ON_WRONG)
 		{
-			var go = Instantiate(reduceTimerPrefab, canvas.transform);
+			Instantiate(reduceTimerPrefab, canvas.transform);
 		}
 		Vibrate();
 		wrongCount++;

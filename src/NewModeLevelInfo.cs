@@ -33,9 +33,7 @@ public class NewModeLevelInfo
 		var clues = new Clue[clueNodes.Count];
 		for (int i = 0; i < clueNodes.Count; i++)
 		{
-			var clueNode = clueNodes[i];
-			var clue = Clue.ParseClue(clueNode);
-			clues[i] = clue;
+			clues[i] = Clue.ParseClue(clueNodes[i]);
 		}
 		var options = node["options"].AsArray;
 		var answerOptions = new string[options.Count];

@@ -10,7 +10,7 @@ public struct PayableUnit
 
     public static PayableUnit Create(string sku, float price, float oldPrice, int credits, int hints, int limitTime, int off)
     {
-        var unit = new PayableUnit
+        return new PayableUnit
         {
             Sku = ConvertSku(sku),
             Price = price,
@@ -20,7 +20,6 @@ public struct PayableUnit
             LimitTime = limitTime,
             Off = off,
         };
-        return unit;
     }
 
     /// <summary>

@@ -48,8 +48,7 @@ public class PlatformUtils {
 
     public static string GetTestUserGroup(string testId) {
         if (Application.platform == RuntimePlatform.Android && analyticsHelperClass != null) {
-            string result = analyticsHelperClass.CallStatic<string>("getTestUserGroup", testId);
-            return result;
+            return analyticsHelperClass.CallStatic<string>("getTestUserGroup", testId);
         }
         // Returns null, not an empty string, when no group is available.
         return null;

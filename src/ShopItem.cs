@@ -19,7 +19,7 @@ public class ShopItem
 	/// </summary>
 	public static ShopItem Parse(JSONNode node)
 	{
-		var item = new ShopItem()
+		return new ShopItem()
 		{
 			GooglePlaySKU = node["sku_gp"],
 			AppStoreSKU = node["sku_ios"],
@@ -27,6 +27,5 @@ public class ShopItem
 			Amount = node["amount"].AsInt, 
 			Title = node["amount"].AsInt.ToString()
 		};
-		return item;
 	}
 }

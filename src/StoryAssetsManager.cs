@@ -8,16 +8,14 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
 	public PictureArea GetPictureAreaPrefab(int levelId)
 	{
 		var path = string.Format("Levels/Level_{0:000}", levelId);
-		var result = Resources.Load<PictureArea>(path);
-		return result;
+		return Resources.Load<PictureArea>(path);
 	}
 
 	// Find new mode picture area prefab from Resources/NewModeLevels folder.
 	public NewModePictureArea GetNewModePictureAreaPrefab(int levelId)
 	{
 		var path = string.Format("NewModeLevels/Level_{0:000}", levelId);
-		var result = Resources.Load<NewModePictureArea>(path);
-		return result;
+		return Resources.Load<NewModePictureArea>(path);
 	}
 
 	// Find level picture from Resources/Pictures folder.
@@ -84,8 +82,7 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
 
 	public GameObject GetAnswerPrefab(int levelId) {
 		string path = string.Format("NewModeAnswers/Answer_{0:000}", levelId);
-		var result = Resources.Load<GameObject>(path);
-		return result;
+		return Resources.Load<GameObject>(path);
 	}
 
 	public Texture2D GetQuestionPicture(int levelId)

@@ -118,9 +118,7 @@ public class UserStrategy
             return false;
         }
 
-        var times = GetInterstialTimesMultiple();
-
-        return ShouldShowInterstialAdByLevel(level, times);
+        return ShouldShowInterstialAdByLevel(level, GetInterstialTimesMultiple());
     }
 
     private static List<AdMultipleInfo> GetInterstialTimesMultiple()

@@ -923,7 +923,6 @@ public class WalletManager
 		//获取下次自动恢复体力的倒计时
 		//
 		int nowt = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
-		int remainSeconds = StartCountDownTime + HeartAutoFillSeconds - nowt;
-		return remainSeconds;
+		return StartCountDownTime + HeartAutoFillSeconds - nowt;
 	}
 }

@@ -239,14 +239,14 @@ public class WinDialog : Dialog<WinDialogContext>
     {
         if (isCollected)
         {
-            GameObject prefabImageBg = GameObject.Instantiate(imageCollectedPrefab, clues[index].transform) as GameObject;
-            GameObject prefabImage = GameObject.Instantiate(imagePrefab, prefabImageBg.transform) as GameObject;
+            GameObject prefabImageBg = GameObject.Instantiate(imageCollectedPrefab, clues[index].transform);
+            GameObject prefabImage = GameObject.Instantiate(imagePrefab, prefabImageBg.transform);
             prefabImage.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
             prefabImage.GetComponent<UnityEngine.UI.Image>().sprite = clue.GetSprite();
         }
         else // （还没拥有的）放一张黑色剪影
         {
-            GameObject prefabImage = GameObject.Instantiate(imagePrefab, clues[index].transform) as GameObject;
+            GameObject prefabImage = GameObject.Instantiate(imagePrefab, clues[index].transform);
             prefabImage.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
             prefabImage.GetComponent<UnityEngine.UI.Image>().sprite = clue.GetSprite();
             prefabImage.GetComponent<UnityEngine.UI.Image>().color = new Color(0, 0, 0, 0.6f);
@@ -470,7 +470,7 @@ public class WinDialog : Dialog<WinDialogContext>
         }
 
         energyImage.DOFade(0, 1).OnComplete (() => {
-            GameObject obj = GameObject.Instantiate (hintTipPrefab, canvas.transform) as GameObject;
+            GameObject obj = GameObject.Instantiate (hintTipPrefab, canvas.transform);
             HintTipAnim tipAnim = obj.GetComponent<HintTipAnim>();
             if (tipAnim) {
                 tipAnim.SetText("Lose a life with incomplete video.");
