@@ -5,10 +5,10 @@ public class AnalyticHelper {
 
     public static void LogFail(int wrongCount, int watchHintAdCount, int chapter, int level, int id, PictureAnswer[] answers)
     {
-        string flag = string.Format("{0}@{1}", wrongCount, watchHintAdCount.ToString());
+        string label = string.Format("{0}@{1}", wrongCount, watchHintAdCount.ToString());
         // Counts ten levels per chapter, e.g. chapter 2 level 3 gives 13, reported as "L013_…".
         var id_lvl = (chapter - 1) * 10 + level;
-        PlatformUtils.ReportRealTimeEvent("level_fail", string.Format("L{0:000}_{1:000}", id_lvl, id), flag);
+        PlatformUtils.ReportRealTimeEvent("level_fail", string.Format("L{0:000}_{1:000}", id_lvl, id), label);
         int diff_left_count = 0;
         var sb = new StringBuilder();
         for (int i = 0; i < answers.Length; i++) {

@@ -211,9 +211,9 @@ public static class CPlayerPrefs
         return GetBool("ever_show_free_coin_guide", false);
     }
 
-    public static void SetShowFreeCoinGuide(bool usedHint)
+    public static void SetShowFreeCoinGuide(bool shown)
     {
-        SetBool("ever_show_free_coin_guide", usedHint);
+        SetBool("ever_show_free_coin_guide", shown);
         PlayerPrefs.Save();
     }
 
@@ -222,9 +222,9 @@ public static class CPlayerPrefs
         return GetBool("ever_show_eraser_guide", false);
     }
 
-    public static void SetShowEraserGuide(bool usedEraser)
+    public static void SetShowEraserGuide(bool shown)
     {
-        SetBool("ever_show_eraser_guide", usedEraser);
+        SetBool("ever_show_eraser_guide", shown);
         PlayerPrefs.Save();
     }
 

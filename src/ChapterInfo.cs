@@ -18,18 +18,18 @@ public class ChapterInfo
 
         // LevelList stays null when "levels" is absent, and callers that read its Length would
         // then throw.
-        LevelInfo[] levelIndex = null;
+        LevelInfo[] levelList = null;
 
         if (levels != null)
         {
-            levelIndex = new LevelInfo[levels.Count];
+            levelList = new LevelInfo[levels.Count];
             for (int i = 0; i < levels.Count; i++)
             {
                 int levelId = levels[i].AsInt;
                 // Throws KeyNotFoundException for an unknown id. The LevelInfo object is shared,
                 // so a level listed in two chapters keeps the Order from the last one parsed.
-                levelIndex[i] = levelInfos[levelId];
-                levelIndex[i].Order = i + 1;
+                levelList[i] = levelInfos[levelId];
+                levelList[i].Order = i + 1;
             }
         }
 
@@ -39,7 +39,7 @@ public class ChapterInfo
         {
             Title = title,
             EndChoice = endChoice,
-            LevelList = levelIndex,
+            LevelList = levelList,
             Keyword = keyword
         };
     }

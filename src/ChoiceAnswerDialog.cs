@@ -105,10 +105,10 @@ public class ChoiceAnswerDialog : Dialog<ChoiceAnswerDialogContext>
     /// </summary>
     private void ShowClueEffect(Vector2 targetPos, int index, LevelInfo levelInfo)
     {
-        GameObject temp = GameObject.Instantiate(imagePrefab, this.transform);
-        temp.GetComponent<RectTransform>().transform.position = clues[index].GetComponent<RectTransform>().transform.position;
-        temp.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
-        temp.GetComponent<Image>().sprite = levelInfo.Clues[0].GetSprite();
+        GameObject flyingClue = GameObject.Instantiate(imagePrefab, this.transform);
+        flyingClue.GetComponent<RectTransform>().transform.position = clues[index].GetComponent<RectTransform>().transform.position;
+        flyingClue.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
+        flyingClue.GetComponent<Image>().sprite = levelInfo.Clues[0].GetSprite();
         GameObject effect = Resources.Load<GameObject>("Prefabs/Effects/ClueBoom");
         GameObject effectObj = GameObject.Instantiate(effect);
         effectObj.transform.position = targetPos;
@@ -122,10 +122,10 @@ public class ChoiceAnswerDialog : Dialog<ChoiceAnswerDialogContext>
 
         // Random.Range with ints excludes the maximum, so each path bends up or down with equal
         // chance.
-        ParticleMoveType pmt = Random.Range(0, 2) == 1 ? ParticleMoveType.Up : ParticleMoveType.Down;
-        Vector3[] paths = GetMovePath.GetDiamondMovePath(temp.GetComponent<RectTransform>().transform.position, targetPos, pmt).ToArray();
-        Image img = temp.GetComponent<Image>();
-        RectTransform tr = temp.GetComponent<RectTransform>();
+        ParticleMoveType moveType = Random.Range(0, 2) == 1 ? ParticleMoveType.Up : ParticleMoveType.Down;
+        Vector3[] paths = GetMovePath.GetDiamondMovePath(flyingClue.GetComponent<RectTransform>().transform.position, targetPos, moveType).ToArray();
+        Image img = flyingClue.GetComponent<Image>();
+        RectTransform tr = flyingClue.GetComponent<RectTransform>();
         Sequence mySequence = DOTween.Sequence();
         // The scale to 2.5 and the return to 1 both start together with the one-second path, and
         // DOTween lets the later tween win on scale. The image fades for 0.2 seconds and the copy
@@ -138,7 +138,7 @@ public class ChoiceAnswerDialog : Dialog<ChoiceAnswerDialogContext>
             }
         }).Append(img.DOFade(0, 0.2f)).OnComplete(() =>
         {
-            GameObject.Destroy(temp);
+            GameObject.Destroy(flyingClue);
         });
     }
 

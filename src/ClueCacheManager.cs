@@ -27,11 +27,11 @@ public class ClueCacheManager : Singleton<ClueCacheManager>
 
         string path = string.Format("Clues/{0}", key);
         // Clue images are stored as raw PNG or JPG bytes in a TextAsset. A missing key makes
-        // textAssets null and throws on .bytes.
-        var textAssets = Resources.Load<TextAsset>(path);
+        // textAsset null and throws on .bytes.
+        var textAsset = Resources.Load<TextAsset>(path);
         // LoadImage resizes this 1×1 placeholder to the decoded image size.
         var texture2D = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-        texture2D.LoadImage(textAssets.bytes);
+        texture2D.LoadImage(textAsset.bytes);
         var sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), Vector2.one * 0.5f);
 
         caches.Enqueue(new ClueCache {Key = key, Sprite = sprite});

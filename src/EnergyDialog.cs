@@ -215,10 +215,10 @@ public class EnergyDialog : Dialog
         // Shrinks the background by 500 and shifts the background up 250 and the panel down 250,
         // so the layout without buttons stays centred. Calling it twice shrinks it twice.
         normalPanelBg.sizeDelta = new Vector2(normalPanelBg.sizeDelta.x, normalPanelBg.sizeDelta.y - deltaHeight);
-        var pos = normalPanelBg.anchoredPosition;
-        normalPanelBg.anchoredPosition = new Vector2(pos.x, pos.y + deltaHeight / 2);
-        var pos1 = normalPanel.anchoredPosition;
-        normalPanel.anchoredPosition = new Vector2(pos1.x, pos1.y - deltaHeight / 2);
+        var bgPos = normalPanelBg.anchoredPosition;
+        normalPanelBg.anchoredPosition = new Vector2(bgPos.x, bgPos.y + deltaHeight / 2);
+        var panelPos = normalPanel.anchoredPosition;
+        normalPanel.anchoredPosition = new Vector2(panelPos.x, panelPos.y - deltaHeight / 2);
     }
 
     public void OnCloseClicked()

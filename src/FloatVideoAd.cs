@@ -15,9 +15,9 @@ public class FloatVideoAd : MonoBehaviour
 			return null;
 		}
 
-		GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/FloatVideoAd"), owner.transform);
-		obj.SetActive(false);
-		return obj;
+		GameObject floatVideoAd = Instantiate(Resources.Load<GameObject>("Prefabs/FloatVideoAd"), owner.transform);
+		floatVideoAd.SetActive(false);
+		return floatVideoAd;
 	}
 
 	void Awake()

@@ -69,7 +69,7 @@ public class GameArea : MonoBehaviour
             return;
 
         int index = Random.Range(0, guideHandPos.Count);
-        PictureAnswer ins_pos = guideHandPos[index];
+        PictureAnswer guideAnswer = guideHandPos[index];
 
         // With two or fewer spots left the hands are destroyed instead of placed, and later calls
         // cannot reuse them.
@@ -84,15 +84,15 @@ public class GameArea : MonoBehaviour
 
         for (int i = 0; i < guideHand.Length; i++)
         {
-            guideHand[i].GetComponent<RectTransform>().anchoredPosition = ins_pos.Position;
+            guideHand[i].GetComponent<RectTransform>().anchoredPosition = guideAnswer.Position;
             guideHand[i].GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
         }
 
         // Hides the first child of one hand picked at random, so only one of the two shows it.
-        Transform j = guideHand[Random.Range(0, 2)].transform;
-        j.GetChild(0).gameObject.SetActive(false);
+        Transform hand = guideHand[Random.Range(0, 2)].transform;
+        hand.GetChild(0).gameObject.SetActive(false);
 
-        guideHandPos.Remove(ins_pos);
+        guideHandPos.Remove(guideAnswer);
     }
 
     public AnswerPosition ShowHint()

@@ -199,15 +199,15 @@ public class GameController : BaseController
 		for (int i = 0; i < guideHand.Length; i++)
 		{
 			guideHand[i].transform.GetChild(0).gameObject.SetActive(true);
-			Image sprite = guideHand[i].transform.GetChild(0).GetComponent<Image>();
+			Image handImage = guideHand[i].transform.GetChild(0).GetComponent<Image>();
 			guideHand[i].transform.localScale = new Vector3(1f, 1f, 1f);
 
 			guideHandTutors[i]?.Kill();
             Sequence showTutor = DOTween.Sequence();
 			guideHandTutors[i] = showTutor;
 
-			showTutor.Append(sprite.DOFade(1, 2f));
-			showTutor.Append(sprite.DOFade(0, 0.1f));
+			showTutor.Append(handImage.DOFade(1, 2f));
+			showTutor.Append(handImage.DOFade(0, 0.1f));
 			showTutor.Append(guideHand[i].transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f));
 			showTutor.Append(guideHand[i].transform.DOScale(new Vector3(1f, 1f, 1f), 0.5f));
 			showTutor.Append(guideHand[i].transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f));

@@ -29,8 +29,8 @@ public class GiftManager
     /// </summary>
     public bool IsShowRewardButton(int level)
     {
-        int rm = level % 10;
-        return rm == 2 || rm == 4 || rm == 7 || rm == 9;
+        int lastDigit = level % 10;
+        return lastDigit == 2 || lastDigit == 4 || lastDigit == 7 || lastDigit == 9;
     }
 
     public GiftType GetWinpageGiftType(int displayLevel)

@@ -33,30 +33,30 @@ public class HintButton : MonoBehaviour {
         // Prevents a second endless sequence from stacking on the first.
         if (seq != null) return;
 
-        var seq1 = DOTween.Sequence();
+        var glowSequence = DOTween.Sequence();
         light.gameObject.SetActive(true);
         light.SetAlpha(0);
-        seq1.Append(light.DOFade(0.2f, 0.6f));
-        seq1.AppendInterval(0.1f);
-        seq1.Append(light.DOFade(1.5f, 0.85f));
-        seq1.AppendInterval(0.1f);
-        seq1.Append(light.DOFade(0.2f, 0.6f));
-        seq1.AppendInterval(0.1f);
-        seq1.Append(light.DOFade(1.5f, 0.85f));
-        seq1.AppendInterval(0.1f);
-        seq1.Append(light.DOFade(0.2f, 0.6f));
+        glowSequence.Append(light.DOFade(0.2f, 0.6f));
+        glowSequence.AppendInterval(0.1f);
+        glowSequence.Append(light.DOFade(1.5f, 0.85f));
+        glowSequence.AppendInterval(0.1f);
+        glowSequence.Append(light.DOFade(0.2f, 0.6f));
+        glowSequence.AppendInterval(0.1f);
+        glowSequence.Append(light.DOFade(1.5f, 0.85f));
+        glowSequence.AppendInterval(0.1f);
+        glowSequence.Append(light.DOFade(0.2f, 0.6f));
 
-        var seq2 = DOTween.Sequence();
-        seq2.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.1f));
-        seq2.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, -24), 0.1f));
-        seq2.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, 18), 0.1f));
-        seq2.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, -12), 0.1f));
-        seq2.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.1f));
+        var wiggleSequence = DOTween.Sequence();
+        wiggleSequence.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, 30), 0.1f));
+        wiggleSequence.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, -24), 0.1f));
+        wiggleSequence.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, 18), 0.1f));
+        wiggleSequence.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, -12), 0.1f));
+        wiggleSequence.Append(hintImage.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.1f));
 
         seq = DOTween.Sequence();
-        seq.Append(seq1);
+        seq.Append(glowSequence);
         seq.AppendInterval(0.5f);
-        seq.Append(seq2);
+        seq.Append(wiggleSequence);
         seq.AppendInterval(1f);
         // Loops forever and runs on unscaled time, so it keeps playing when Time.timeScale is 0.
         // One cycle: 3.9s glow + 0.5s + 0.5s wiggle + 1s = 5.9s.

@@ -61,14 +61,14 @@ public class HintMagnifier : MonoBehaviour
         PlayAnim(magnifier.GetComponent<RectTransform>(),timeCounter,moveCircleWidth,moveCircleHeight);
     }
 
-    private void PlayAnim(RectTransform transform,float timeCounter,float circleWidth,float circleHeight)
+    private void PlayAnim(RectTransform rect,float timeCounter,float circleWidth,float circleHeight)
     {
         // Traces an ellipse around (offsetX, offsetY), 2 × circleWidth wide and 2 × circleHeight
         // tall, so 60 × 40 with the defaults.
         var x = Mathf.Cos(timeCounter) * circleWidth;
         var y = Mathf.Sin(timeCounter) * circleHeight;
         
-        transform.anchoredPosition = new Vector2(x+offsetX,y+offsetY);
+        rect.anchoredPosition = new Vector2(x+offsetX,y+offsetY);
     }
 
     public void Hide()

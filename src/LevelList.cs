@@ -111,8 +111,8 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
         currentLevelText.text = $"{LevelManager.Instance.chapterInfos[LevelManager.Instance.CurrentChapter].Title}";
         for (var i = 1; i <= LevelManager.Instance.ChapterCount; i++)
         {
-            var level = Instantiate(levelItemPagePrefab, content.transform);
-            levelItemPages.Add(level);
+            var page = Instantiate(levelItemPagePrefab, content.transform);
+            levelItemPages.Add(page);
         }
 
         pageCount = levelItemPages.Count;
@@ -149,9 +149,9 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
             for (int j = 1; j <= LevelManager.Instance.chapterInfos[nowPage].LevelList.Length; j++)
             {
                 var levelItemButton = Instantiate(levelItemBtn, levelItemPages[nowPage - 1].transform);
-                var btn1 = levelItemButton.GetComponent<LevelItem>();
-                btn1.count.text = $"{j:00}";
-                btn1.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
+                var item = levelItemButton.GetComponent<LevelItem>();
+                item.count.text = $"{j:00}";
+                item.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
             }
         }
         else if (nowPage == LevelManager.Instance.PassedChapter + 1) //等于当前章节
@@ -161,23 +161,23 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
                 if (j <= LevelManager.Instance.PassedLevel) //小于当前章节，闯关进度未达到下个章节当前关卡
                 {
                     var levelItemButton = Instantiate(levelItemBtn, levelItemPages[nowPage - 1].transform);
-                    var btn2 = levelItemButton.GetComponent<LevelItem>();
-                    btn2.count.text = $"{j:00}";
-                    btn2.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
+                    var item = levelItemButton.GetComponent<LevelItem>();
+                    item.count.text = $"{j:00}";
+                    item.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
                 }
                 else if (j == LevelManager.Instance.PassedLevel + 1) //等于当前章节当前关卡
                 {
                     var levelItemButton = Instantiate(levelNextBtn, levelItemPages[nowPage - 1].transform);
-                    var btn2 = levelItemButton.GetComponent<LevelItem>();
-                    btn2.count.text = $"{j:00}";
-                    btn2.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
+                    var item = levelItemButton.GetComponent<LevelItem>();
+                    item.count.text = $"{j:00}";
+                    item.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
                 }
                 else //大于当前章节当前关卡
                 {
                     // Locked items get no number text.
                     var levelItemButton = Instantiate(levelItem, levelItemPages[nowPage - 1].transform);
-                    var btn2 = levelItemButton.GetComponent<LevelItem>();
-                    btn2.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
+                    var item = levelItemButton.GetComponent<LevelItem>();
+                    item.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
                 }
             }
         }
@@ -186,8 +186,8 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
             for (int j = 1; j <= LevelManager.Instance.chapterInfos[nowPage].LevelList.Length; j++)
             {
                 var levelItemButton = Instantiate(levelItem, levelItemPages[nowPage - 1].transform);
-                var btn3 = levelItemButton.GetComponent<LevelItem>();
-                btn3.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
+                var item = levelItemButton.GetComponent<LevelItem>();
+                item.chapter = LevelManager.Instance.chapterInfos[nowPage].Id;
             }
         }
     }
@@ -428,9 +428,9 @@ public class LevelList : BaseController, IDragHandler, IBeginDragHandler, IEndDr
     }
 
 
-    public void SetCurrentLevel(int chapterCount, int levelCount)
+    public void SetCurrentLevel(int chapterOrder, int levelOrder)
     {
-        LevelManager.Instance.SetCurrentLevel(chapterCount, levelCount);
+        LevelManager.Instance.SetCurrentLevel(chapterOrder, levelOrder);
     }
 
     private void OnDestroy()

@@ -32,11 +32,11 @@ public class LevelTransition : MonoBehaviour {
 		// Starting at minus the travel width puts the stripe fully off the bar's left edge.
 		progressPosX = -progressAnimWidth;
 
-		var ci = LevelManager.Instance.GetCurrentChapter();
-		if (ci != null) {
-			var li = LevelManager.Instance.GetLevelInfo(ci, LevelManager.Instance.CurrentLevel);
-			this.title.text = ci.Title;
-			this.subTitle.text = string.Format("Level {0}", li.Order);
+		var chapterInfo = LevelManager.Instance.GetCurrentChapter();
+		if (chapterInfo != null) {
+			var levelInfo = LevelManager.Instance.GetLevelInfo(chapterInfo, LevelManager.Instance.CurrentLevel);
+			this.title.text = chapterInfo.Title;
+			this.subTitle.text = string.Format("Level {0}", levelInfo.Order);
 		}
 
 		PlayStartAnim();

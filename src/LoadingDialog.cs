@@ -11,8 +11,8 @@ public class LoadingDialog : Dialog {
 
 	public static void ShowDialog(float dismissTime, Action dismissCallback)
 	{
-		LoadingDialog loadingPanel = (LoadingDialog)DialogUtil.ShowDialog("LoadingPanel");
-		loadingPanel.StartAutoDismiss(dismissTime, dismissCallback);
+		LoadingDialog dialog = (LoadingDialog)DialogUtil.ShowDialog("LoadingPanel");
+		dialog.StartAutoDismiss(dismissTime, dismissCallback);
 
 	}
 

@@ -27,17 +27,17 @@ public class NewModeChapterInfo
 		}
 
 		var levels = jsonNode["levels"].AsArray;
-		NewModeLevelInfo[] nodes = null;
+		NewModeLevelInfo[] levelList = null;
 		if (levels != null)
 		{
-			nodes = new NewModeLevelInfo[levels.Count];
+			levelList = new NewModeLevelInfo[levels.Count];
 			for (int j = 0; j < levels.Count; j++)
 			{
 				int levelId = levels[j].AsInt;
-				nodes[j] = levelInfos[levelId];
+				levelList[j] = levelInfos[levelId];
 				// Order is written onto the shared level object, so a level listed in two chapters
 				// keeps the order from the last chapter parsed.
-				nodes[j].Order = j + 1;
+				levelList[j].Order = j + 1;
 			}
 		}
 		return new NewModeChapterInfo()
@@ -46,7 +46,7 @@ public class NewModeChapterInfo
 			Title = title,
 			Description = description,
 			StoryId = storyId,
-			LevelList = nodes
+			LevelList = levelList
 		};
 	}
 }

@@ -43,7 +43,7 @@ public class PrintScreen : MonoBehaviour
 
 		// Square of width pixels centred on pos, measured from screen centre and lifted 366
 		// pixels; with width 135 the half-size is 67 by integer division.
-		Rect temp = new Rect((Screen.width * 0.5f) + pos.x - (width / 2), (Screen.height * 0.5f) + 360+6 + pos.y - (width / 2), width, width);
+		Rect captureRect = new Rect((Screen.width * 0.5f) + pos.x - (width / 2), (Screen.height * 0.5f) + 360+6 + pos.y - (width / 2), width, width);
 
 		
 		// The capture is kept inside a 720-pixel band that starts 6 pixels above screen centre.
@@ -51,35 +51,35 @@ public class PrintScreen : MonoBehaviour
 		var topBoundary = Screen.height * 0.5f + 6 + 720;
 		
 		float left = 0;
-		if (temp.x < 0)
+		if (captureRect.x < 0)
 		{
-			left = -temp.x;
-			temp.x += left;
-			temp.width -= left;
+			left = -captureRect.x;
+			captureRect.x += left;
+			captureRect.width -= left;
 		}
 		
-		if (temp.x + temp.width > Screen.width)
+		if (captureRect.x + captureRect.width > Screen.width)
 		{
-			float outOfBoundary = (temp.x + temp.width) - Screen.width;
-			temp.width -= outOfBoundary;
+			float outOfBoundary = (captureRect.x + captureRect.width) - Screen.width;
+			captureRect.width -= outOfBoundary;
 		}
 		float bottom = 0;
-		if (temp.y  < bottomBoundary)
+		if (captureRect.y  < bottomBoundary)
 		{
-			bottom =  (bottomBoundary - temp.y) ;
-			temp.y += bottom;
-			temp.height -= bottom;
+			bottom =  (bottomBoundary - captureRect.y) ;
+			captureRect.y += bottom;
+			captureRect.height -= bottom;
 		}
 		
-		if (temp.y + temp.height > topBoundary)
+		if (captureRect.y + captureRect.height > topBoundary)
 		{
-			var outOfBoundary = (temp.y + temp.height) - topBoundary;
-			temp.height -= outOfBoundary;
+			var outOfBoundary = (captureRect.y + captureRect.height) - topBoundary;
+			captureRect.height -= outOfBoundary;
 		}
 
 		// Offsetting by the clipped left and bottom amounts keeps the captured pixels in their
 		// place within the square.
-		screenShot.ReadPixels(temp, (int)left, (int)bottom);
+		screenShot.ReadPixels(captureRect, (int)left, (int)bottom);
 		screenShot.Apply();
 
 		byte [] bytes = screenShot.EncodeToPNG();

@@ -25,7 +25,7 @@ public class RateUsDialog : Dialog
     /// Previous selection, compared with number to tell whether the rating went up or down.
     /// </summary>
     private int lastNumber;
-    private bool anim;
+    private bool hasExpanded;
 
     public override void Show()
     {
@@ -88,12 +88,12 @@ public class RateUsDialog : Dialog
         fourPanel.SetActive(number < 5);
         // The panel grows only on the first star click: the bottom rect doubles its height, for
         // example 300 to 600, and the top moves to y 360.
-        if (!anim)
+        if (!hasExpanded)
         {
             Sequence mySequence = DOTween.Sequence();
             mySequence.Append(rectBottom.DOSizeDelta(new Vector2(rectBottom.sizeDelta.x, 2f * rectBottom.sizeDelta.y), 0.2f, false));
             mySequence.Join(rectTop.DOAnchorPosY(360, 0.2f, false));
-            anim = true;
+            hasExpanded = true;
         }
         for (int i = 0; i < number; i++)
         {
@@ -117,9 +117,9 @@ public class RateUsDialog : Dialog
             rect.localScale = new Vector3(1f, 1f, 1f);
             // Each selected star pulses to 1.5x and back over 0.6 seconds; its scale is reset
             // first so a pulse that is still running starts again from 1.
-            Sequence anim = DOTween.Sequence();
-            anim.Append(rect.DOScale(1.5f, 0.3f));
-            anim.Append(rect.DOScale(1f, 0.3f));
+            Sequence pulse = DOTween.Sequence();
+            pulse.Append(rect.DOScale(1.5f, 0.3f));
+            pulse.Append(rect.DOScale(1f, 0.3f));
         }
         Debug.Log(number + "   "+ lastNumber);
     }

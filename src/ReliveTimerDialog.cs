@@ -44,16 +44,16 @@ public class ReliveTimerDialog : Dialog<ReliveTimerDialogContext>
         }
 
         energyCostText.text = WalletManager.MoreTimeCoins.ToString();
-        int time = ConfigController.GetLevelTime();
+        int levelTime = ConfigController.GetLevelTime();
         // Whole minutes are shown as minutes, for example 120 becomes "+2MIN", and 90 becomes
         // "+90s".
-        if (time % 60 == 0)
+        if (levelTime % 60 == 0)
         {
-            timerText.text = string.Format("+{0}MIN", time / 60);
+            timerText.text = string.Format("+{0}MIN", levelTime / 60);
         }
         else
         {
-            timerText.text = string.Format("+{0}s", time);
+            timerText.text = string.Format("+{0}s", levelTime);
         }
     }
 

@@ -70,13 +70,13 @@ public class StoryAssetsManager : MonoSingleton<StoryAssetsManager>
 
 	/// <summary>
 	/// The texture is stored as a TextAsset holding encoded image bytes; LoadImage resizes the 2x2
-	/// placeholder to the real size. A missing asset makes ta null and throws.
+	/// placeholder to the real size. A missing asset makes textAsset null and throws.
 	/// </summary>
 	private Texture2D LoadTexture2D(string path, bool hasAlpha = true)
 	{
-		var ta = Resources.Load<TextAsset>(path);
+		var textAsset = Resources.Load<TextAsset>(path);
 		var texture2D = new Texture2D(2, 2, hasAlpha ? TextureFormat.RGBA32 : TextureFormat.RGB24, false);
-		texture2D.LoadImage(ta.bytes);
+		texture2D.LoadImage(textAsset.bytes);
 		return texture2D;
 	}
 

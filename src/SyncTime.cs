@@ -28,8 +28,8 @@ public class SyncTime : MonoSingleton<SyncTime>
 
 	public void OnTimestampSynced (string time)
 	{
-		long tmp = Convert.ToInt64 (time);
-		Debug.Log ("On server time synced: " + tmp + "," + TimeUtil.IsSameDay(tmp, tmp));
+		long timestamp = Convert.ToInt64 (time);
+		Debug.Log ("On server time synced: " + timestamp + "," + TimeUtil.IsSameDay(timestamp, timestamp));
 		SaveTimestampAndWatch (time);
 	}
 
@@ -64,13 +64,13 @@ public class SyncTime : MonoSingleton<SyncTime>
 			if (syncedTimestamp <= 0) {
 				return System.DateTime.Now;
 			}
-			int cnt = Convert.ToInt32 (syncedTimestamp + stopwatch.Elapsed.TotalSeconds);
+			int seconds = Convert.ToInt32 (syncedTimestamp + stopwatch.Elapsed.TotalSeconds);
 
 			System.DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)); 
 			// Appending seven zeros turns seconds into 100 ns ticks, so 5 s becomes 50,000,000
 			// ticks.
-			long lTime = long.Parse(cnt + "0000000"); 
-			System.TimeSpan toNow = new System.TimeSpan(lTime); 
+			long ticks = long.Parse(seconds + "0000000"); 
+			System.TimeSpan toNow = new System.TimeSpan(ticks); 
 			return dtStart.Add(toNow);  
 		}
 	}
@@ -115,8 +115,8 @@ public class TestHelper
 			return false;
 		}
 
-		int vc = UserBehaviour.Instance.GetLevelVideoCnt ();
-		if (WalletManager.Instance.Coins >= 300 && vc < 2) {
+		int levelVideoCount = UserBehaviour.Instance.GetLevelVideoCnt ();
+		if (WalletManager.Instance.Coins >= 300 && levelVideoCount < 2) {
 			return false;
 		}
 		if (levelNum >= IapStrategy.TARGET_LEVEL && levelNum < 100 && IapStrategy.GetIAPGuideShowTimes () >= 2) {

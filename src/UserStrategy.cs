@@ -14,7 +14,7 @@ public class UserStrategy
         Launch();
     }
 
-    private const int CHALLENGE_UNLOCKED_LEVLES = 60;
+    private const int NO_INTERSTITIAL_SECONDS_AFTER_VIDEO = 60;
 
 
     static int launchCount;
@@ -88,8 +88,8 @@ public class UserStrategy
     public static bool IsShowRewardButton(int level)
     {
         // True for levels ending in 2, 4, 7 or 9, e.g. 12, 24, 37, 109.
-        int rm = level % 10;
-        return rm == 2 || rm == 4 || rm == 7 || rm == 9;
+        int lastDigit = level % 10;
+        return lastDigit == 2 || lastDigit == 4 || lastDigit == 7 || lastDigit == 9;
     }
 
     /// <summary>
@@ -104,9 +104,8 @@ public class UserStrategy
         
         int curTimestamp = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
         int lastWatchVideoTime = CPlayerPrefs.GetInt(LAST_WATCH_VIDEO_AD_TIME, 0);
-        // Skips interstitials within CHALLENGE_UNLOCKED_LEVLES (60) seconds of the last rewarded
-        // video; the constant is used here as seconds, not as a level count.
-        if (curTimestamp - lastWatchVideoTime < CHALLENGE_UNLOCKED_LEVLES)
+        // Skips interstitials within 60 seconds of the last rewarded video.
+        if (curTimestamp - lastWatchVideoTime < NO_INTERSTITIAL_SECONDS_AFTER_VIDEO)
         {
             return false;
         }
@@ -162,19 +161,19 @@ public class UserStrategy
     /// <summary>
     /// 获取当前关卡的插屏倍数
     /// </summary>
-    static bool ShouldShowInterstialAdByLevel(int level, List<AdMultipleInfo> result)
+    static bool ShouldShowInterstialAdByLevel(int level, List<AdMultipleInfo> tiers)
     {
         // Empty or missing config never shows an interstitial.
-        if (result == null || result.Count == 0)
+        if (tiers == null || tiers.Count == 0)
         {
             return false;
         }
 
         // Sorts in place so the first tier whose level bound is at least the current level wins,
         // e.g. level 15 picks the level 20 tier.
-        result.Sort((x, y) => x.level.CompareTo(y.level));
+        tiers.Sort((x, y) => x.level.CompareTo(y.level));
 
-        foreach (var it in result)
+        foreach (var it in tiers)
         {
             if (level <= it.level)
             {

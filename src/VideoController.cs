@@ -42,15 +42,15 @@ public class VideoController
         }
     }
 
-    public bool TryLookVideo(AppRewardAd instance)
+    public bool TryLookVideo(AppRewardAd ad)
     {
         bool isLoad = false;
 
-        if(IsLoaded(instance))
+        if(IsLoaded(ad))
         {
             isLoad = true;
 
-            instance.ShowAd();
+            ad.ShowAd();
         }
 
         // The watch count is recorded on every attempt, even when no ad was loaded or shown.
@@ -59,52 +59,52 @@ public class VideoController
         return isLoad;
     }
 
-    public bool IsLoaded(AppRewardAd instance)
+    public bool IsLoaded(AppRewardAd ad)
     {
         bool isLoad = false;
-        if(instance != null)
+        if(ad != null)
         {
-            isLoad = instance.IsLoadedWhenShow();
+            isLoad = ad.IsLoadedWhenShow();
         }
         return isLoad;
     }
 
-    public void LoadAd(AppRewardAd instance)
+    public void LoadAd(AppRewardAd ad)
     {
-        if(instance != null)
+        if(ad != null)
         {
-            instance.LoadAd();
+            ad.LoadAd();
         }
     }
 
-    private void Init(AppRewardAd obj)
+    private void Init(AppRewardAd ad)
     {
-        obj.OnVideoLoaded = delegate {
-            EventDispatcher.DispatchEvent(obj.EventLoaded);
+        ad.OnVideoLoaded = delegate {
+            EventDispatcher.DispatchEvent(ad.EventLoaded);
         };
 
-        obj.OnVideoRewarded = delegate {
-            EventDispatcher.DispatchEventWith(obj.EventRewarded, string.Empty);
+        ad.OnVideoRewarded = delegate {
+            EventDispatcher.DispatchEventWith(ad.EventRewarded, string.Empty);
         
             // Reward count grows only on the rewarded callback, not on close or click.
             CPlayerPrefs.AddRewardTimes();
         };
         
-        obj.OnVideoClosed = delegate {
-            EventDispatcher.DispatchEvent(obj.EventClosed);
+        ad.OnVideoClosed = delegate {
+            EventDispatcher.DispatchEvent(ad.EventClosed);
         };
         
-        obj.OnVideoClicked = delegate {
-            EventDispatcher.DispatchEvent(obj.EventClicked);
+        ad.OnVideoClicked = delegate {
+            EventDispatcher.DispatchEvent(ad.EventClicked);
         };
     }
 
-    private void Destroy(AppRewardAd obj)
+    private void Destroy(AppRewardAd ad)
     {
-        obj.OnVideoLoaded = null;
-        obj.OnVideoRewarded = null;
-        obj.OnVideoClosed = null;
-        obj.OnVideoClicked = null;
+        ad.OnVideoLoaded = null;
+        ad.OnVideoRewarded = null;
+        ad.OnVideoClosed = null;
+        ad.OnVideoClicked = null;
     }
 
     private void OnDestroy()

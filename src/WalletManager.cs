@@ -157,8 +157,8 @@ public class LevelManager
 
 		//加载作者信息
 		Dictionary<int, AuthorInfo> authorMap = new Dictionary<int, AuthorInfo>();
-		TextAsset authorUp = Resources.Load<TextAsset>("authors");
-		JSONNode infos = JSON.Parse(authorUp.text).AsArray;
+		TextAsset authorAsset = Resources.Load<TextAsset>("authors");
+		JSONNode infos = JSON.Parse(authorAsset.text).AsArray;
 		for (int i = 0; i < infos.Count; i++)
 		{
 			JSONNode info = infos[i];
@@ -166,8 +166,8 @@ public class LevelManager
 			authorMap[authInfo.LevelId] = authInfo;
 		}
 
-		TextAsset up = Resources.Load<TextAsset>("levels");
-		JSONNode levels = JSON.Parse(up.text);
+		TextAsset textAsset = Resources.Load<TextAsset>("levels");
+		JSONNode levels = JSON.Parse(textAsset.text);
 		JSONArray levels_array = levels["levels"].AsArray;
 		for (int i = 0; i < levels_array.Count; i++)
 		{
@@ -188,8 +188,8 @@ public class LevelManager
 
 		LevelCount = levelInfos.Count;
 
-		up = Resources.Load<TextAsset>("chapters");
-		JSONNode chapters = JSON.Parse(up.text);
+		textAsset = Resources.Load<TextAsset>("chapters");
+		JSONNode chapters = JSON.Parse(textAsset.text);
 		List<ChapterInfo> chapterList = new List<ChapterInfo>();
 		if (!UserStrategy.IsReferNewMode())
 		{
@@ -258,8 +258,8 @@ public class LevelManager
 
 		//加载作者信息
 		Dictionary<int, AuthorInfo> authorMap = new Dictionary<int, AuthorInfo>();
-		TextAsset authorUp = Resources.Load<TextAsset>("authors");
-		JSONNode infos = JSON.Parse(authorUp.text).AsArray;
+		TextAsset authorAsset = Resources.Load<TextAsset>("authors");
+		JSONNode infos = JSON.Parse(authorAsset.text).AsArray;
 		for (int i = 0; i < infos.Count; i++)
 		{
 			JSONNode info = infos[i];
@@ -268,8 +268,8 @@ public class LevelManager
 		}
 
 		// 关卡
-		TextAsset up = Resources.Load<TextAsset>("levels");
-		JSONNode levels = JSON.Parse(up.text);
+		TextAsset textAsset = Resources.Load<TextAsset>("levels");
+		JSONNode levels = JSON.Parse(textAsset.text);
 		JSONArray levels_array = levels["levels"].AsArray;
 		for (int i = 0; i < levels_array.Count; i++)
 		{
@@ -290,8 +290,8 @@ public class LevelManager
 
 		LevelCount = levelInfos.Count;
 
-		up = Resources.Load<TextAsset>("chapters");
-		JSONNode chapters = JSON.Parse(up.text);
+		textAsset = Resources.Load<TextAsset>("chapters");
+		JSONNode chapters = JSON.Parse(textAsset.text);
 		List<ChapterInfo> keywordChapterList = new List<ChapterInfo>();
 
 		JSONArray chapterArray = chapters["keyword_chapters"].AsArray;
@@ -426,8 +426,8 @@ public class LevelManager
 	public void AdjustKeywordChapter(string keyword)
 	{
 		// 调整引流章节顺序
-		ChapterInfo secondChapter = chapterInfos[1];
-		if (secondChapter.Keyword == keyword)
+		ChapterInfo firstChapter = chapterInfos[1];
+		if (firstChapter.Keyword == keyword)
 		{
 			return;
 		}
@@ -720,10 +720,10 @@ public class WalletManager
 
 			if (startCountDownTime > 0)
 			{
-				int nowt = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
+				int now = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
 				// The timer counts down to the next refill: start + 600 − now. Example: started
 				// 250 s ago gives 350.
-				int remainSeconds = StartCountDownTime + HeartAutoFillSeconds - nowt;
+				int remainSeconds = StartCountDownTime + HeartAutoFillSeconds - now;
 				CountDownCenter.DefaultCenter.StartCountDown(
 						remainSeconds, "wmengy", OnEnergyCountDownUpdate);
 			}
@@ -835,8 +835,8 @@ public class WalletManager
 			return;
 		}
 
-		int nowt = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
-		int elapsedTime = nowt - StartCountDownTime;
+		int now = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
+		int elapsedTime = now - StartCountDownTime;
 
 		if (elapsedTime < HeartAutoFillSeconds)
 		{
@@ -859,7 +859,7 @@ public class WalletManager
 
 		if (StartCountDownTime > 0)
 		{
-			int remainSeconds = StartCountDownTime + HeartAutoFillSeconds - nowt;
+			int remainSeconds = StartCountDownTime + HeartAutoFillSeconds - now;
 			CountDownCenter.DefaultCenter.StartCountDown(
 					remainSeconds, "wmengy", OnEnergyCountDownUpdate);
 		}
@@ -922,7 +922,7 @@ public class WalletManager
 		//
 		//获取下次自动恢复体力的倒计时
 		//
-		int nowt = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
-		return StartCountDownTime + HeartAutoFillSeconds - nowt;
+		int now = Utils.TimeUtil.GetCurrentServerUnixTimeStamp();
+		return StartCountDownTime + HeartAutoFillSeconds - now;
 	}
 }

@@ -10,17 +10,17 @@ public class WinAnimPanel : MonoBehaviour
     public Sprite[] mansSprite;
     public Image[] mans;
 
-    int[] initalIndex;
+    int[] frameIndices;
 
     void Start()
     {
-        initalIndex = new int[mans.Length];
+        frameIndices = new int[mans.Length];
         for (int i = 0; i < mans.Length; i++)
         {
             // Starting frames are picked from 0 or 1 only, since the upper bound of the int Range
             // is excluded.
-            initalIndex[i] = Random.Range(0, 2);
-            mans[i].sprite = mansSprite[initalIndex[i]];
+            frameIndices[i] = Random.Range(0, 2);
+            mans[i].sprite = mansSprite[frameIndices[i]];
         }
     }
 
@@ -34,15 +34,15 @@ public class WinAnimPanel : MonoBehaviour
         {
             for (int i = 0; i < mans.Length; i++)
             {
-                if (initalIndex[i] == 2)
+                if (frameIndices[i] == 2)
                 {
-                    initalIndex[i] = 0;
+                    frameIndices[i] = 0;
                 }
                 else
                 {
-                    initalIndex[i]++;
+                    frameIndices[i]++;
                 }
-                mans[i].sprite = mansSprite[initalIndex[i]];
+                mans[i].sprite = mansSprite[frameIndices[i]];
             }
 
             timer = 0;

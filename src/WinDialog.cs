@@ -470,8 +470,8 @@ public class WinDialog : Dialog<WinDialogContext>
         }
 
         energyImage.DOFade(0, 1).OnComplete (() => {
-            GameObject obj = GameObject.Instantiate (hintTipPrefab, canvas.transform);
-            HintTipAnim tipAnim = obj.GetComponent<HintTipAnim>();
+            GameObject hintTip = GameObject.Instantiate (hintTipPrefab, canvas.transform);
+            HintTipAnim tipAnim = hintTip.GetComponent<HintTipAnim>();
             if (tipAnim) {
                 tipAnim.SetText("Lose a life with incomplete video.");
             }
