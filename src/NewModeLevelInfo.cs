@@ -39,13 +39,13 @@ public class NewModeLevelInfo
 		var answerOptions = new string[options.Count];
 		for (int i = 0; i < options.Count; i++)
 		{
-			answerOptions[i] = (string)options[i];
+			answerOptions[i] = options[i];
 		}
 		var answerText = node["answerText"].AsArray;
 		var answerStringArray = new string[answerText.Count];
 		for(int i = 0; i < answerText.Count; i++)
 		{
-			answerStringArray[i] = (string)answerText[i];
+			answerStringArray[i] = answerText[i];
 		}
 		// Value gives an empty string for a missing keyword rather than null.
 		var keyword = node["keyword"].Value;
@@ -53,8 +53,8 @@ public class NewModeLevelInfo
 		{
 			Id = id,
 			Clues = clues,
-			Tip = (string)node["tip"],
-			Question = (string)node["question"],
+			Tip = node["tip"],
+			Question = node["question"],
 			Answer = node["answer"].AsInt,
 			AnswerText = answerStringArray,
 			Options = answerOptions,
